@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System;
+
+public static class RalterelExtensionMethods {
+	/// <summary>
+	/// Does nothing when go is null.
+	/// </summary>
+	public static void SetActiveTrue(this GameObject go) {
+		if (go != null) {
+			go.SetActive (true);
+		}
+	}
+	public static void SetActiveFalse(this GameObject go) {
+		go.SetActive (false);
+	}
+	public static void SelfDestroy(this GameObject go) {
+		// Unity destroys the object at the end of the frame, not immediately.
+		UnityEngine.Object.Destroy (go);
+	}
+}
