@@ -35,7 +35,7 @@ public class Challenge : Game {
 
     public override TriggerResult Trigger(bool isBonus) {
         TriggerResult res = base.Trigger(isBonus);
-        if (res.Kind == TriggerResult.Kinds.Trigger) {
+        if (res.Kind != TriggerResult.Kinds.None) {
             // After a trigger, rows keep falling until the middle row holds a goal or the reserve
             // runs out.
             while (currentRow < cells.GetLength(1) && !HasGoalInRow(Core.GameHeight / 2)) {

@@ -14,9 +14,9 @@ public class NexusPower : Power
 	{
         bool isTripleNexus = false;
 
-        // Only a colour hitter (Normal1 and up) leaves the colour open; any lower hitter fixes it
-        // directly in the else branch.
-        if (hitterColor >= Cell.Colors.Normal1)
+        // Only a hitter above the plain colours (a group clear passes Random) leaves the colour open;
+        // a plain colour from a bomb or cross hit fixes it directly in the else branch.
+        if (hitterColor >= Cell.Colors.NormalCount)
         {
             Colors = new HashSet<Cell.Colors>();
 
@@ -106,7 +106,7 @@ public class NexusPower : Power
 
             foreach (Cell cell in grid.Cells)
             {
-                if (cell != null && cell.IsColor() && cell.Tag == Cell.Tags.Normal)
+                if (cell != null && cell.IsColor() && cell.Tag == Cell.Tags.None)
                 {
                     colorset.Add(cell.Color);
 

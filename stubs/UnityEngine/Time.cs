@@ -1,0 +1,34 @@
+// Stand-in for UnityEngine.Time (engine stand-in): each frame of the player loop moves time on by a fixed step.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        public static float timeScale = 1f;
+
+        public static float time { get; private set; }
+        public static float deltaTime { get; private set; }
+        public static float unscaledTime { get; private set; }
+        public static float unscaledDeltaTime { get; private set; }
+        public static float realtimeSinceStartup { get; private set; }
+        public static float timeSinceLevelLoad { get; private set; }
+        public static int frameCount { get; private set; }
+
+        internal static void Advance(float step)
+        {
+            frameCount++;
+            unscaledDeltaTime = step;
+            unscaledTime += step;
+            realtimeSinceStartup += step;
+            deltaTime = step * timeScale;
+            time += deltaTime;
+            timeSinceLevelLoad += deltaTime;
+        }
+
+        internal static void Reset()
+        {
+            timeScale = 1f;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
+            frameCount = 0;
+        }
+    }
+}
