@@ -105,7 +105,7 @@ namespace UnityEngine
                 return value;
             if (typeof(Events.UnityEventBase).IsAssignableFrom(t))
                 return Activator.CreateInstance(t, true);
-            object clone = t.IsValueType ? value : Activator.CreateInstance(t, true);
+            object clone = t.IsValueType ? value : Serialization.New(t);
             CopyFields(value, clone, map);
             return clone;
         }

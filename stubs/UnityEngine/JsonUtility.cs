@@ -85,7 +85,7 @@ namespace UnityEngine
                 return Enum.ToObject(type, e.ValueKind == JsonValueKind.String ? Enum.Parse(type, e.GetString()) : e.GetInt64());
             if (type.IsPrimitive)
                 return Convert.ChangeType(e.GetDouble(), type);
-            return ReadFields(e, current ?? Activator.CreateInstance(type, true));
+            return ReadFields(e, current ?? Serialization.New(type));
         }
     }
 }

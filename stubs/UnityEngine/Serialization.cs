@@ -32,6 +32,14 @@ namespace UnityEngine
             return result;
         }
 
+        /// <summary>Makes an instance as Unity's serializer does: with the default constructor, or without one.</summary>
+        internal static object New(Type t)
+        {
+            if (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                return Activator.CreateInstance(t, true);
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+        }
+
         internal static Type ElementType(Type t)
         {
             if (t.IsArray && t.GetArrayRank() == 1)
