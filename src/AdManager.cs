@@ -22,7 +22,7 @@ public class AdManager : MonoBehaviour {
 			bannerAds.Add (Quark.Ads.CreateAds (Quark.AdsType.YumiBanner, AdsConfig));
 			pageAds.Add (Quark.Ads.CreateAds (Quark.AdsType.YumiPage, AdsConfig));
 
-			videoAds.Add (Quark.Ads.CreateAds (Quark.AdsType.UnityAds, AdsConfig));
+			videoAds.Add (Quark.Ads.CreateAds (Quark.AdsType.UnityVideo, AdsConfig));
 
 			foreach (Quark.Ads ads in videoAds) {
 				ads.OnVideoFinished += OnVideoFinished;

@@ -121,7 +121,7 @@ public class MusicPlayer : MonoBehaviour {
         loopCount = 0;
     }
 
-    public void Play(string pri, string sec, bool immediate){
+    public void Play(string pri, string sec = "", bool immediate = true){
         if (string.IsNullOrEmpty (pri)) {
             return;
         }

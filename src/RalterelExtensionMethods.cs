@@ -18,4 +18,10 @@ public static class RalterelExtensionMethods {
 		// Unity destroys the object at the end of the frame, not immediately.
 		UnityEngine.Object.Destroy (go);
 	}
+	/// <summary>
+	/// Puts the scale back to one, as after SetParent under a scaled parent.
+	/// </summary>
+	public static void SetDefaultScale(this RectTransform rt) {
+		rt.localScale = Vector3.one;
+	}
 }

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DigitalRubyShared;
 using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;

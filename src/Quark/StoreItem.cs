@@ -1,4 +1,3 @@
-using DigitalRubyShared;
 using Soomla.Store;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,4 +1,3 @@
-using DigitalRubyShared;
 using MiniJSON;
 using ArabicSupport;
 using TouchScript.Gestures;
@@ -6,8 +5,6 @@ using TouchScript;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
-using UnityEngine.XR;
-using NewPlugin;
 using UnityEngine.SceneManagement;
 
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DigitalRubyShared;
 using MiniJSON;
 using ArabicSupport;
 using TouchScript.Gestures;
@@ -7,8 +6,6 @@ using TouchScript;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
-using UnityEngine.XR;
-using NewPlugin;
 using UnityEngine.SceneManagement;
 
 

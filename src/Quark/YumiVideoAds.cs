@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DigitalRubyShared;
 using MiniJSON;
 using ArabicSupport;
 using TouchScript.Gestures;
@@ -8,8 +7,6 @@ using TouchScript;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using UnityEngine.UI;
-using UnityEngine.XR;
-using NewPlugin;
 using System.Linq;
 using UnityEngine.SceneManagement;
 

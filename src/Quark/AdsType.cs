@@ -1,0 +1,18 @@
+namespace Quark
+{
+    public enum AdsType
+    {
+        UnityVideo,
+        Supersonic,
+        AppLovinVideo,
+        AppLovinPage,
+        YumiVideo,
+        YumiBanner,
+        YumiPage,
+        IMobileVideo,
+        IMobileBanner,
+        IMobilePage,
+        NendBanner,
+        NendPage
+    }
+}

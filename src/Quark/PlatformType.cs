@@ -1,0 +1,8 @@
+namespace Quark
+{
+    public enum PlatformType
+    {
+        Soomla,
+        Reign
+    }
+}

@@ -1,0 +1,4 @@
+namespace Quark
+{
+    public delegate void PurchaseFinishHandler(string itemid, int amount, string payload);
+}

@@ -1,0 +1,4 @@
+namespace Quark
+{
+    public delegate void StringHandler(string message);
+}
