@@ -65,7 +65,7 @@ public class Hero : StateBehaviour
     IEnumerator Init_Enter()
     {
         yield return null;
-        if (Base.Instance.PlayerData.Stage.GetState(StationManager.CurrentStation)==StageState.Locked)
+        if (Base.Instance.PlayerData.Stage.GetState(StationManager.CurrentStation)==StageState.Lock)
         {
             //Hack for new game. Either hero's "unlock" has not be invoked yet
             Base.Instance.PlayerData.Stage.Update(StationManager.CurrentStation, StageState.Open);
@@ -78,7 +78,7 @@ public class Hero : StateBehaviour
             //Hack for backward comp. If the next stage of the current clear stage is still locked, but the current scene is unlocked, set as next stage.
             string nextStageName = Stages.GetNextStage(StationManager.CurrentStation);
             // An empty name means the current stage has no next stage.
-            if(nextStageName.Length>0 && Base.Instance.PlayerData.Stage.GetState(nextStageName)== StageState.Locked)
+            if(nextStageName.Length>0 && Base.Instance.PlayerData.Stage.GetState(nextStageName)== StageState.Lock)
             {
                 needMove = true;
                 StationManager.CurrentStation = nextStageName;
@@ -103,7 +103,7 @@ public class Hero : StateBehaviour
                 var data = Base.Instance.PlayerData.Stage;
                 for (int i = names.Count - 1; i >= 0; i--)
                 {
-                    if (data.GetState(names[i])!=StageState.Locked)
+                    if (data.GetState(names[i])!=StageState.Lock)
                     {
                         StationManager.CurrentStation = names[i];
                         StationManager.Instance.GetPreviousAndCurrentStationInfo(out previousStation, out currentStation);
@@ -160,7 +160,7 @@ public class Hero : StateBehaviour
         {
             // This checks the current station's state but opens the target. It works because
             // Init_Enter has already set CurrentStation to the target.
-            if (playerData.Stage.GetState(StationManager.CurrentStation) == StageState.Locked)
+            if (playerData.Stage.GetState(StationManager.CurrentStation) == StageState.Lock)
             {
                 playerData.Stage.Update(to.Name, StageState.Open);
                 playerData.Stage.Save();

@@ -60,7 +60,7 @@ public class StageData : IEnumerable {
 		return new StageScore(record[stage]);
 	}
 		
-	public void Update(string stage, StageState state, int star, int score) {
+	public void Update(string stage, StageState state, int star = 0, int score = 0) {
 		if (state == StageState.Lock)
 			return;
 		

@@ -122,6 +122,20 @@ namespace UnityEngine
             Rotate(new Vector3(x, y, z));
         }
 
+        // Turns by angle degrees about axis, in local space.
+        public void Rotate(Vector3 axis, float angle)
+        {
+            Vector3 n = axis.normalized;
+            float half = angle * Mathf.Deg2Rad * 0.5f;
+            float s = System.MathF.Sin(half);
+            m_LocalRotation = m_LocalRotation * new Quaternion(n.x * s, n.y * s, n.z * s, System.MathF.Cos(half));
+        }
+
+        public Vector3 InverseTransformDirection(Vector3 direction)
+        {
+            return Quaternion.Inverse(rotation) * direction;
+        }
+
         public Transform parent
         {
             get { return parentTransform; }
