@@ -48,6 +48,7 @@ namespace Facebook.Unity
         public static void Init(InitDelegate onInitComplete, HideUnityDelegate onHideUnity)
         {
             IsInitialized = true;
+            UnityEngine.Debug.Log(AccessToken.CurrentAccessToken != null ? "Facebook: signed in as " + AccessToken.CurrentAccessToken.UserId : "Facebook: no user signed in (FB_USER unset)");
             if (onInitComplete != null)
                 onInitComplete();
         }
