@@ -170,7 +170,7 @@ public class DynamoDBAgent : MonoBehaviour, IRemoteDatabase
 
 	/// <summary>
 	/// Stops coroutines, including picture downloads and any running batch query, before dropping
-	/// credentials.
+	/// credentials and the identity, so the next login resolves its own.
 	/// </summary>
 	public void Disconnect (UnityAction callback)
 	{
@@ -178,6 +178,7 @@ public class DynamoDBAgent : MonoBehaviour, IRemoteDatabase
 		if (credentials != null) {
 			credentials.ClearCredentials ();
 		}
+		identity = null;
 		callback ();
 	}
 

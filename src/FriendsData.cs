@@ -103,7 +103,7 @@ public class FriendsData : MonoBehaviour
     {
       string id = item.FBID;
 
-      friendStageProgress[id] = item.StageProgress;
+      friendStageProgress[id] = item.StageProgress ?? String.Empty;
 
       friendStage[id] = new StageData(id);
       friendStage[id].Sync(StaticMethods.Decompress(item.StageRecord));
