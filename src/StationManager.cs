@@ -273,9 +273,9 @@ public class StationManager : StateBehaviour
     {
         Instance = this;
 
-        mapName = MapManager.Map;
-
         Map currentMap = MapManager.GetMap();
+
+        mapName = MapManager.Map;
 
         int stationBeg = currentMap.StationNames.IndexOf(CurrentStation);
         if (stationBeg < 0)
@@ -305,8 +305,8 @@ public class StationManager : StateBehaviour
 
         lastCameraPositionForStations = currentMap.StationPositions[stationBeg].y;
 
-        // Integer division. A map with fewer than 25 stations still gets one scene.
-        int planetNum = currentMap.StationNames.Count / 25;
+        // One scene per 25 stations, the last one possibly part-filled.
+        int planetNum = (currentMap.StationNames.Count + 24) / 25;
         if (planetNum == 0)
         {
             planetNum = 1;
