@@ -1,5 +1,7 @@
-// Stand-in for CinemaDirector's Cutscene: with no timeline player here, Play runs the cutscene at once: CutsceneStarted, every global event's Trigger in hierarchy order, CutsceneFinished.
+// Stand-in for CinemaDirector's Cutscene: with no timeline player here, a cutscene plays in one frame: Play raises CutsceneStarted,
+// and the next frame every global event's Trigger runs in hierarchy order, then CutsceneFinished.
 using System;
+using System.Collections;
 using UnityEngine;
 
 namespace CinemaDirector
@@ -36,6 +38,12 @@ namespace CinemaDirector
             state = CutsceneState.Playing;
             if (CutsceneStarted != null)
                 CutsceneStarted(this, new CutsceneEventArgs());
+            StartCoroutine(Run());
+        }
+
+        IEnumerator Run()
+        {
+            yield return null;
             foreach (CinemaGlobalEvent item in GetComponentsInChildren<CinemaGlobalEvent>())
             {
                 try

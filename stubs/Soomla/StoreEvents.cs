@@ -25,9 +25,17 @@ namespace Soomla.Store
 
         void OnDestroy()
         {
-            // The store's answers die with the app (or with PlayerLoop.Reset).
+            // The store's answers and listeners die with the app (or with PlayerLoop.Reset).
             if (instance == this)
+            {
                 pending.Clear();
+                OnSoomlaStoreInitialized = null;
+                OnMarketItemsRefreshFinished = null;
+                OnMarketPurchaseStarted = null;
+                OnMarketPurchase = null;
+                OnMarketPurchaseCancelled = null;
+                OnUnexpectedStoreError = null;
+            }
         }
 
         static void Post(Action answer)

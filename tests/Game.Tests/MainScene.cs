@@ -29,8 +29,6 @@ public static class MainScene
         Console.SetOut(Log);
         SceneManager.SetContent("Scenes/store", Store);
         SceneManager.SetContent("Scenes/option", Option);
-        // OptionUI asks LoadingControl to reload its scene by the scene's short name, as Unity allows.
-        SceneManager.SetContent("option", Option);
         SceneManager.SetContent("Scenes/main", Build);
         SceneManager.SetContent("bgms", Music);
         Base game = Program.Boot(Program.LoadSettings(DataDir), DataDir);

@@ -115,6 +115,7 @@ namespace UnityEngine.SceneManagement
         {
             scenes.Clear();
             requests.Clear();
+            contents.Clear();
             building = null;
             dontDestroy = new SceneData { Handle = ++nextHandle, Name = "DontDestroyOnLoad", Path = "", Loaded = true };
             active = Create("boot");
@@ -152,7 +153,10 @@ namespace UnityEngine.SceneManagement
 
         internal static bool HasContent(string sceneName)
         {
-            return contents.ContainsKey(sceneName);
+            foreach (string key in contents.Keys)
+                if (key == sceneName || key.Substring(key.LastIndexOf('/') + 1) == sceneName)
+                    return true;
+            return false;
         }
 
         public static int sceneCount
@@ -261,6 +265,9 @@ namespace UnityEngine.SceneManagement
                     continue;
                 }
                 requests.Remove(r);
+                foreach (string key in contents.Keys)
+                    if (key.Substring(key.LastIndexOf('/') + 1) == r.Name)
+                        r.Name = key;
                 if (r.Mode == LoadSceneMode.Single)
                     foreach (SceneData s in scenes.ToArray())
                         Unload(s);
