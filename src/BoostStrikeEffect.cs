@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 
@@ -16,6 +17,28 @@ public class BoostStrikeEffect : MonoBehaviour
 	public float StrikeTime;
 	public AudioClip FlySound;
 	public AudioClip StrikeFlySound;
+
+	/// <summary>
+	/// Flies in from EnterLocalPosition to beside the target, strikes by SingleStrikeShift (one enemy) or
+	/// HeavyStrikeShift (more) so that its cannon, CannonShift from it, ends on the target at StrikeTime, when the
+	/// board shows the hits; then flies out to ExitLocalPosition and hides. Positions are in its parent's space, the
+	/// board's.
+	/// </summary>
+	public void Strike (Vector3 target, List<Vector3> enemies)
+	{
+		Vector3 struck = target - CannonShift;
+		Vector3 shift = enemies.Count > 1 ? HeavyStrikeShift : SingleStrikeShift;
+		float leg = StrikeTime / 2f;
+		transform.localPosition = EnterLocalPosition;
+		Base.Instance.SoundControl.PlayOneShot (Base.Instance.SoundControl.EffectSource, FlySound);
+		DOTween.Sequence ()
+			.AppendCallback (PlayStrikeFlySound1)
+			.Append (DOTween.To (GetLocalPosition1, SetLocalPosition1, struck - shift, leg))
+			.AppendCallback (PlayStrikeFlySound2)
+			.Append (DOTween.To (GetLocalPosition2, SetLocalPosition2, struck, leg))
+			.Append (DOTween.To (GetLocalPosition3, SetLocalPosition3, ExitLocalPosition, leg))
+			.AppendCallback (() => gameObject.SetActive (false));
+	}
 
 	/// <summary>
 	/// Both fly-sound methods play the same StrikeFlySound clip on the shared effect source.

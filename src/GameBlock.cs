@@ -261,7 +261,7 @@ public class GameBlock : MonoBehaviour
         }
     }
 
-    public void UpdateWithoutEffect(Cell target, bool inGroup)
+    public void UpdateWithoutEffect(Cell target, bool inGroup = false)
     {
         if (!cell.Equals(target))
         {

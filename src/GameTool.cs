@@ -38,7 +38,7 @@ public class GameTool : MonoBehaviour {
         OnEnableTools.Invoke(enableShuffle, enableHammer);
     }
 
-    public void AvoidUse(bool avoidUseShuffle, bool avoidUseHammer)
+    public void AvoidUse(bool avoidUseShuffle, bool avoidUseHammer = false)
     {
         OnAvoidUse.Invoke(avoidUseShuffle, avoidUseHammer);
     }

@@ -292,6 +292,7 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
         // Stage Number
         OptionUI.Instance.SetTitle(stageNumber);
 
+        OnBorderChange.Invoke(this);
         OnInitialize.Invoke(this);
     }
 

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.EventSystems (engine stand-in): EventSystem.current is the first enabled event system, as
-// in Unity; the pointer handler interfaces and their event data. No pointer device is here, so nothing raises them
-// but their callers.
+// in Unity; the pointer and drag handler interfaces and their event data. No pointer device is here, so nothing
+// raises them but their callers.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -50,5 +50,20 @@ namespace UnityEngine.EventSystems
     public interface IPointerClickHandler
     {
         void OnPointerClick(PointerEventData eventData);
+    }
+
+    public interface IBeginDragHandler
+    {
+        void OnBeginDrag(PointerEventData eventData);
+    }
+
+    public interface IDragHandler
+    {
+        void OnDrag(PointerEventData eventData);
+    }
+
+    public interface IEndDragHandler
+    {
+        void OnEndDrag(PointerEventData eventData);
     }
 }
