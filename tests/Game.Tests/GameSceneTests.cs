@@ -286,6 +286,7 @@ public class GameSceneTests : EngineTest
         Assert.True(pieces[0].gameObject.activeSelf && pieces[1].gameObject.activeSelf && !pieces[2].gameObject.activeSelf);
         Assert.Equal(Cell.Colors.Red, dealt[1].Cells[1].Color);
 
+        // Its centre between cells (0, 1) and (0, 0), away from the block.
         GameScene.Drag(pieces[0], new Vector3(0.74f, 1.43f, 0f));
         Assert.Equal(1, game.Step);
         Assert.Equal("19", view.StepText.text);
@@ -296,6 +297,7 @@ public class GameSceneTests : EngineTest
         GameScene.Tap(3, 3);
         Assert.True(PlayerLoop.RunUntil(() => view.HasWon, 600));
         Assert.Equal(0, game.GetGoalCount());
+        Assert.Equal("", view.StarGoalView.CountText.text);
         Assert.True(game.Score.Total > 0);
         StageScore saved = Base.Instance.PlayerData.Stage.Get("a001");
         Assert.Equal(StageState.Clear, saved.State);
