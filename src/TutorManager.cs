@@ -51,6 +51,10 @@ public class TutorManager : MonoBehaviour
     {
         if (SetPowerThresholds != null)
             SetPowerThresholds(BombThreshold, CrossThreshold, NexusThreshold);
+        // The boost dialog opened with the game view, before this scene loaded: it shows the free boost now.
+        BoostPanel panel = FindObjectOfType<BoostPanel>();
+        if (BoostCount > 0 && panel != null)
+            panel.UpdateUI();
     }
 
     void OnDestroy()

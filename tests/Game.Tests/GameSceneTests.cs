@@ -20,6 +20,8 @@ public static class GameScene
     public static GameKeeper Keeper;
     public static EffectHub Hub;
     public static BoostPanel Boosts;
+    public static DialogController BoostDialog;
+    public static Button FreeVideo;
 
     public static Base Boot()
     {
@@ -35,12 +37,12 @@ public static class GameScene
     }
 
     /// <summary>Opens the stage as its map station does, and runs frames until its goal dialog shows.</summary>
-    public static void Play(string stage)
+    public static void Play(string stage, Func<bool> until = null)
     {
         View = null;
         StationManager.CurrentStation = stage;
         Base.Instance.LoadingCtrl.LoadScene("Scenes/game");
-        Assert.True(PlayerLoop.RunUntil(() => View != null && View.GoalDialog.Dialog.ScreenBeh.IsLaunch, 300));
+        Assert.True(PlayerLoop.RunUntil(() => View != null && (until ?? (() => View.GoalDialog.Dialog.ScreenBeh.IsLaunch))(), 300));
     }
 
     static void Option()
@@ -134,6 +136,7 @@ public static class GameScene
         View.OnBeforeStart.AddListener(Keeper.OnBeforeGameViewStart);
         Boosts = Child(root, "BoostPanel").AddComponent<BoostPanel>();
         Set(Boosts, "gameView", View);
+        BoostSlots();
         Fill(Boosts);
         View.OnInitialize.AddListener(v => Boosts.OnGameViewInitialize());
         View.OnEnableTools.AddListener(View.GameTool.EnableTools);
@@ -142,6 +145,29 @@ public static class GameScene
         Child(border, "Corner").AddComponent<SpriteRenderer>();
         View.OnBorderChange.AddListener(border.AddComponent<BorderBlock>().LayAround);
         root.SetActive(true);
+    }
+
+    /// <summary>The boost dialog wired to the panel, its free video button, three slots and a sprite a kind.</summary>
+    static void BoostSlots()
+    {
+        BoostDialog = Child(Boosts.gameObject, "Dialog").AddComponent<DialogController>();
+        Fill(BoostDialog);
+        BoostDialog.OnDialogStart.AddListener(Boosts.OnDialogStart);
+        BoostDialog.OnDialogEnd.AddListener(Boosts.OnDialogEnd);
+        Set(Boosts, "dialogController", BoostDialog);
+        Set(Boosts, "freeVideoButton", (FreeVideo = Child(Boosts.gameObject, "FreeVideo").AddComponent<Button>()).gameObject);
+        Boosts.BoostSprites = Boosts.SelectedBoostSprites = Array.ConvertAll(new int[(int)Boost.Kinds.Count], k => Sprite.Create(null, new Rect(0, 0, 128, 128), new Vector2(0f, 0f), 100f));
+        Boosts.PopBoostSound = new AudioClip[3];
+        Boosts.BoostIconEffects = Array.ConvertAll(new int[3], k => Child(Boosts.gameObject, "Effect", false));
+        Boosts.BoostIcons = Array.ConvertAll(new int[3], k => Child(Boosts.gameObject, "Icon").AddComponent<Image>());
+        Boosts.SelectedBoostIcons = Array.ConvertAll(new int[3], k => Child(Boosts.gameObject, "Selected").AddComponent<Image>());
+        Boosts.BoostToggles = new Toggle[3];
+        for (int k = 0; k < 3; k++)
+        {
+            int slot = k;
+            Boosts.BoostToggles[k] = Child(Boosts.gameObject, "Toggle" + k).AddComponent<Toggle>();
+            Boosts.BoostToggles[k].onValueChanged.AddListener(on => Boosts.OnBoostToggle(slot));
+        }
     }
 
     /// <summary>An effect prefab: a particle system with a renderer, a link scaler, and three particle children, the
