@@ -651,7 +651,7 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
             {
                 float delta = GetDeltaInGrid(x, y, i, j);
                 delays[i, j] = delta * EffectHub.Instance.CrossClearDelay;
-            }, x, y);
+            }, x, y, 0, 0);
             return delays;
         }
         return null;
@@ -1247,7 +1247,7 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
         if (GameTool.InUseTool == GameToolType.Hammer)
         {
             bool isWillLose = false;
-            if (!game.Grid.IsInGroup(ij.Item1, ij.Item2) && c != null)
+            if (c != null && !game.Grid.IsInGroup(ij.Item1, ij.Item2))
             {
                 // 查看当前的ij是否可以被打
                 if (!(isWillLose = WillLoseIfCellOut(c)) && c.TakeExternalHit())
@@ -1283,7 +1283,7 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
                 StartCoroutine("HideHammerForbiddenTip");
             }
         }
-        else if (game.Grid.IsInGroup(ij.Item1, ij.Item2))
+        else if (c != null && game.Grid.IsInGroup(ij.Item1, ij.Item2))
         {
             Trigger();
         }

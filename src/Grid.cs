@@ -355,8 +355,9 @@ public class Grid
 	}
 	
 	/// <summary>
-	/// Returns true when the group is large enough for a power. powerCoord is then chosen among
-	/// cells this hit can clear, and clearCount is the number of hittable cells with one hit point.
+	/// Returns true when the group is large enough for a power and this hit clears one of its
+	/// cells. powerCoord is then chosen among cells this hit can clear, and clearCount is the
+	/// number of hittable cells with one hit point.
 	/// </summary>
 	bool CalculatePowerCoord(
 		HashSet<Tuple<int, int>> group,
@@ -420,7 +421,7 @@ public class Grid
 		}
 
         // 符合得分的区域，会根据区域的大小分为三档，分别生成炸弹、十字、星星奖励
-		if (!hasFixedPowerToClear && group.Count >= bombThreshold)
+		if (!hasFixedPowerToClear && allOxygen.Count > 0 && group.Count >= bombThreshold)
 		{
 			if (group.Count < crossThreshold)
 			{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using DG.Tweening;
 using UnityEngine;
 
 /// <summary>
@@ -32,6 +33,7 @@ public class SourceSetup : MonoBehaviour
     Cell[] specials;
     int[] rates;
     Source[] sources;
+    bool shuffling;
 
     static string[] Split(string list)
     {
@@ -131,6 +133,29 @@ public class SourceSetup : MonoBehaviour
     public bool HasHorizontal()
     {
         return Array.Exists(sources, s => s.Cells != null && !s.Vertical);
+    }
+
+    /// <summary>
+    /// GameTool's OnChanged: with the Shuffle tool or the shuffle boost in use, every open slot is dealt anew, the
+    /// tool is spent and put down, and the shuffle is tracked.
+    /// </summary>
+    public void OnToolChanged(GameTool tool)
+    {
+        GameToolType type = tool.InUseTool;
+        if (shuffling || (type != GameToolType.Shuffle && type != GameToolType.ShuffleBoost))
+            return;
+        shuffling = true;
+        ChangeOpenSlots(s => s.Cells = Deal());
+        foreach (DragControl piece in Blocks.Pieces)
+            GameBlock.Grow(piece.transform).SetDelay(EffectHub.Instance.ShuffleGrowDelay);
+        EffectHub.Instance.PlayShuffleSound();
+        tool.UseTool();
+        tool.SetInUseTool(string.Empty);
+        if (type == GameToolType.Shuffle)
+            Blocks.View.TrackShuffle();
+        else
+            Blocks.View.TrackBoostShuffle();
+        shuffling = false;
     }
 
     void ChangeOpenSlots(Action<Source> change)

@@ -6,7 +6,7 @@ public class BoardTests
 {
     // One character a cell, rows[y][x]: '.' empty, R B G Y plain, H halo, O ring, N nexus, 'b'/'c' a red bomb/cross,
     // 'g' a red goal, 'h' holy, 's' shadow, digits a red cell with that many hit points, ' ' off the board.
-    static Cell ToCell(char c)
+    internal static Cell ToCell(char c)
     {
         switch (c)
         {
@@ -156,6 +156,16 @@ public class BoardTests
         game.Score.Finalize(game.Grid.Cells, 4);
         Assert.Equal(108, game.Score.Total);
         Assert.Equal(3, game.Score.Star);
+    }
+
+    [Fact]
+    public void AGroupOfFiveNoCellOfWhichTheHitClearsLeavesNoPower()
+    {
+        Game game = NewGame(10, "22222");
+        game.Grid.Compute();
+        Assert.Equal(5, game.Trigger(false).Hits.Count);
+        Assert.Equal(0, game.GetTagCount(Cell.Tags.Bomb));
+        Assert.Equal(1, Hp(game, 2, 0));
     }
 
     [Fact]

@@ -23,7 +23,7 @@ public static class GameScene
 
     public static Base Boot()
     {
-        SceneManager.SetContent("Scenes/store", () => Child(null, "Canvas").AddComponent<ScreenStackManager>());
+        SceneManager.SetContent("Scenes/store", Store);
         SceneManager.SetContent("Scenes/option", Option);
         SceneManager.SetContent("option", Option);
         SceneManager.SetContent("bgms", Music);
@@ -41,6 +41,18 @@ public static class GameScene
         StationManager.CurrentStation = stage;
         Base.Instance.LoadingCtrl.LoadScene("Scenes/game");
         Assert.True(PlayerLoop.RunUntil(() => View != null && View.GoalDialog.Dialog.ScreenBeh.IsLaunch, 300));
+    }
+
+    /// <summary>The store scene: the screen stack and StoreControl, with the icons of the stage rewards.</summary>
+    static void Store()
+    {
+        GameObject go = Child(null, "StoreControl", false);
+        go.AddComponent<ScreenStackManager>();
+        StoreControl store = go.AddComponent<StoreControl>();
+        Fill(store);
+        foreach (string item in new[] { "shuffle", "hammer" })
+            store.IconList.Add(new StoreControl.StringSprite { Name = item, Img = Sprite.Create(null, new Rect(0, 0, 1, 1), new Vector2(0f, 0f), 1f) });
+        go.SetActive(true);
     }
 
     static void Option()
@@ -137,6 +149,14 @@ public static class GameScene
         Fill(Boosts);
         View.OnInitialize.AddListener(v => Boosts.OnGameViewInitialize());
         View.OnEnableTools.AddListener(View.GameTool.EnableTools);
+        View.GameTool.OnChanged.AddListener(View.SourceSetup.OnToolChanged);
+        View.RewardDialog.OnDialogEnd.AddListener(View.OnRewardDialogClose);
+        View.AddMovesDialog.OnDialogStart.AddListener(View.OnAddFreeMovesDialogStart);
+        View.AddMovesDialog.OnDialogEnd.AddListener(View.OnAddFreeMovesDialogEnd);
+        AddMovesUI addMoves = View.AddMovesDialog.gameObject.AddComponent<AddMovesUI>();
+        Set(addMoves, "storeid", "com.example.game.continue");
+        Set(addMoves, "gameView", View);
+        Set(addMoves, "dialog", View.AddMovesDialog);
         GameObject border = Child(prefabs, "Border");
         Child(border, "Edge").AddComponent<SpriteRenderer>();
         Child(border, "Corner").AddComponent<SpriteRenderer>();
@@ -226,6 +246,32 @@ public static class GameScene
         return child;
     }
 
+    /// <summary>Closes a dialog as its close animation does, to its end.</summary>
+    public static void Close(DialogController dialog)
+    {
+        dialog.Close();
+        dialog.OnDialogCloseComplete();
+        dialog.OnDialogNone();
+    }
+
+    /// <summary>Lays the rows (BoardTests' letters, rows[y][x], the rest empty) on the cells of the stage's board.</summary>
+    public static void Lay(params string[] rows)
+    {
+        Grid grid = View.GetGame().Grid;
+        for (int x = 0; x < grid.Width; x++)
+            for (int y = 0; y < grid.Height; y++)
+                if (grid.Cells[x, y] != null)
+                    grid.Cells[x, y] = BoardTests.ToCell(y < rows.Length && x < rows[y].Length ? rows[y][x] : '.');
+        grid.ResetAndCompute();
+        View.UpdateArrayWithoutEffect();
+    }
+
+    /// <summary>The middle of cells (i, j) and (k, l): where a piece's centre goes to land on them.</summary>
+    public static Vector3 Between(int i, int j, int k, int l)
+    {
+        return (GameBlock.ComputeLocalPosition(i, j) + GameBlock.ComputeLocalPosition(k, l)) / 2f;
+    }
+
     /// <summary>The pointer's screen position over a world point, for the main camera.</summary>
     public static PointerEventData Pointer(Vector3 world)
     {
@@ -274,8 +320,7 @@ public class GameSceneTests : EngineTest
                 Assert.True(game.Grid.Cells[i, j].IsEmpty() || game.Grid.Cells[i, j].Color == Cell.Colors.Red);
             }
         Assert.Equal(36, view.GetComponentsInChildren<BorderBlock>().Length);
-        view.GoalDialog.Dialog.Close();
-        view.GoalDialog.Dialog.OnDialogCloseComplete();
+        GameScene.Close(view.GoalDialog.Dialog);
         Assert.Equal("4", view.StarGoalView.CountText.text);
 
         // "V/H": a vertical and a horizontal piece of the stage's one colour; the third slot stays empty.
@@ -303,5 +348,69 @@ public class GameSceneTests : EngineTest
         Assert.Equal(StageState.Clear, saved.State);
         Assert.Equal(game.Score.Star, saved.Star);
         Assert.Equal("a002", Base.Instance.PlayerData.GetString("StageProgress", ""));
+    }
+
+    [Fact]
+    public void AFiredCrossClearsItsLinesOutwardFromItself()
+    {
+        GameScene.Boot();
+        GameScene.Play("a001");
+        GameView view = GameScene.View;
+        GameScene.Close(view.GoalDialog.Dialog);
+        // A red run ending in a cross, blue cells one and four cells up the cross's column, a goal away from it.
+        GameScene.Lay("RRc", "..B", "", "", "..B", "", "", "...g");
+        GameScene.Hub.CrossClearDelay = 0.5f;
+        SpriteRenderer near = view.GameBlocks[2, 1].GetSpriteRenderer(), far = view.GameBlocks[2, 4].GetSpriteRenderer();
+
+        // Just off the board's edge, beside the group: nothing.
+        GameScene.Tap(-1, 0);
+        GameScene.Tap(0, 0);
+        Assert.True(PlayerLoop.RunUntil(() => far.sprite == null, 600));
+        Assert.Null(near.sprite);
+        Assert.True(view.GetGame().Grid.Cells[2, 4].IsEmpty());
+    }
+
+    [Fact]
+    public void AStageRewardIsGrantedOnTheFirstWinOnly()
+    {
+        Base game = GameScene.Boot();
+        // Opened as the map's hero does on reaching its station.
+        game.PlayerData.Stage.Update("a003", StageState.Open, 0, 0);
+        GameScene.Play("a003");
+        for (int play = 0; play < 2; play++)
+        {
+            GameView view = GameScene.View;
+            GameScene.Close(view.GoalDialog.Dialog);
+            GameScene.Lay("RgR");
+            GameScene.Tap(0, 0);
+            Transform won = view.ResultUI.transform.Find("winPanel");
+            Assert.True(PlayerLoop.RunUntil(() => view.RewardDialog.ScreenBeh.IsLaunch || won.gameObject.activeSelf, 600));
+            Assert.Equal(1, game.PlayerData.GetInt("Shuffle"));
+            Assert.Equal(play == 0, view.RewardDialog.ScreenBeh.IsLaunch);
+            if (play == 0)
+                GameScene.Close(view.RewardDialog);
+            Assert.True(PlayerLoop.RunUntil(() => won.gameObject.activeSelf, 600));
+            Assert.Equal("s001", game.PlayerData.GetString("StageProgress", ""));
+            // Played again: a won stage is restarted without a heart.
+            view.Restart();
+            Assert.Equal(5, HeartManager.HeartCount);
+            Assert.True(PlayerLoop.RunUntil(() => GameScene.View != view && GameScene.View.GoalDialog.Dialog.ScreenBeh.IsLaunch, 300));
+        }
+    }
+
+    [Fact]
+    public void AFreeStageOutOfStepsIsLost()
+    {
+        GameScene.Boot();
+        GameScene.Play("a001");
+        GameView view = GameScene.View;
+        GameScene.Close(view.GoalDialog.Dialog);
+        // No group waits on the board, and one step is left.
+        GameScene.Lay("g");
+        view.GetGame().Step = view.GetGame().MaxStep - 1;
+        GameScene.Drag(GameScene.Sources.Pieces[0], GameScene.Between(0, 3, 0, 4));
+        Assert.True(PlayerLoop.RunUntil(() => view.ResultUI.transform.Find("losePanel").gameObject.activeSelf, 600));
+        Assert.Equal("stage_lose_cannotmove", view.ResultUI.LoseText.LangKey);
+        Assert.False(view.AddMovesDialog.ScreenBeh.IsLaunch);
     }
 }
