@@ -27,7 +27,6 @@ public static class GameScene
     {
         SceneManager.SetContent("Scenes/store", Store);
         SceneManager.SetContent("Scenes/option", Option);
-        SceneManager.SetContent("option", Option);
         SceneManager.SetContent("bgms", Music);
         SceneManager.SetContent("Scenes/game", Build);
         Base game = Program.Boot(Program.LoadSettings(DataDir), DataDir);
