@@ -9,10 +9,10 @@ public class GalleryTests : EngineTest
     // A cutscene scene: its agent plays the cutscene, whose timeline holds one global event.
     static void CutsceneScene<T>(string path) where T : CinemaGlobalEvent
     {
-        GameObject go = MainScene.Child(null, "Cutscene", false);
+        GameObject go = GameScene.Child(null, "Cutscene", false);
         Cutscene cutscene = go.AddComponent<Cutscene>();
         go.AddComponent<CutsceneAgent>().Target = cutscene;
-        T action = MainScene.Child(go, typeof(T).Name).AddComponent<T>();
+        T action = GameScene.Child(go, typeof(T).Name).AddComponent<T>();
         if (action is GoToCutscene)
             (action as GoToCutscene).Path = path;
         go.SetActive(true);

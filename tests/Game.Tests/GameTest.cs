@@ -64,14 +64,12 @@ public abstract class GameTest : EngineTest
 
     protected static void Set(object target, string field, object value)
     {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        GameScene.Set(target, field, value);
     }
 
     protected static GameObject Child(GameObject parent, string name)
     {
-        GameObject child = new GameObject(name);
-        child.transform.SetParent(parent.transform, false);
-        return child;
+        return GameScene.Child(parent, name);
     }
 
     /// <summary>A closed dialog as the prefabs hold it: DialogController with its Animator and ScreenBehaviour.</summary>

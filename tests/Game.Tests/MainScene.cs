@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using static GameScene;
 
 /// <summary>
 /// The scenes the map tests go through, made as the game's scenes hold them: boot (through the start), store (with
@@ -50,20 +51,6 @@ public static class MainScene
         bool loaded = PlayerLoop.RunUntil(() => !Base.Instance.LoadingCtrl.IsLoading() && SceneManager.GetActiveScene() == SceneManager.GetSceneByName(scene), 200);
         Xunit.Assert.True(loaded, Log.ToString());
         PlayerLoop.Run(10);
-    }
-
-    static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-    }
-
-    public static GameObject Child(GameObject parent, string name, bool active = true)
-    {
-        GameObject child = new GameObject(name);
-        child.SetActive(active);
-        if (parent != null)
-            child.transform.SetParent(parent.transform, false);
-        return child;
     }
 
     static T Add<T>(GameObject parent, string name) where T : Component
