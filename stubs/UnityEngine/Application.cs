@@ -33,16 +33,6 @@ namespace UnityEngine
             get { return RuntimePlatform.LinuxPlayer; }
         }
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
         public static SystemLanguage systemLanguage
         {
             get { return SystemLanguage.English; }

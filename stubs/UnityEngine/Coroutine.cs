@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Coroutine and the yield instructions (engine stand-in): a coroutine resumes after a frame,
-// after scaled or real seconds, at the end of the frame, when a nested routine, coroutine or async operation is done,
+// after scaled seconds, at the end of the frame, when a nested routine, coroutine or async operation is done,
 // or while a custom instruction keeps waiting.
 using System;
 using System.Collections;
@@ -43,8 +43,6 @@ namespace UnityEngine
                 return false;
             if (waitingFor is WaitForSeconds)
                 return Time.time < resumeTime;
-            if (waitingFor is WaitForSecondsRealtime)
-                return Time.realtimeSinceStartup < resumeTime;
             Coroutine co = waitingFor as Coroutine;
             if (co != null)
                 return !co.Done;
@@ -103,8 +101,6 @@ namespace UnityEngine
                 }
                 if (current is WaitForSeconds)
                     resumeTime = Time.time + ((WaitForSeconds)current).Seconds;
-                else if (current is WaitForSecondsRealtime)
-                    resumeTime = Time.realtimeSinceStartup + ((WaitForSecondsRealtime)current).waitTime;
                 else if (current is WaitForEndOfFrame)
                     AtEndOfFrame = true;
                 waitingFor = current;
@@ -127,16 +123,6 @@ namespace UnityEngine
     {
     }
 
-    public class WaitForSecondsRealtime
-    {
-        public float waitTime;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-    }
-
     public abstract class CustomYieldInstruction : IEnumerator
     {
         public abstract bool keepWaiting { get; }
@@ -153,36 +139,6 @@ namespace UnityEngine
 
         public virtual void Reset()
         {
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            this.predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return predicate(); }
         }
     }
 
@@ -204,15 +160,9 @@ namespace UnityEngine
 
         public bool allowSceneActivation { get; set; } = true;
 
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed;
-
         internal void Complete()
         {
             done = true;
-            if (completed != null)
-                completed(this);
         }
     }
 }

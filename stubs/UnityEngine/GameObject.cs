@@ -216,11 +216,6 @@ namespace UnityEngine
 
         public static GameObject FindWithTag(string tag)
         {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
             foreach (GameObject go in PlayerLoop.AllGameObjects())
                 if (go.activeInHierarchy && go.tag == tag)
                     return go;

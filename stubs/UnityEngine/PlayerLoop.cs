@@ -308,10 +308,5 @@ namespace UnityEngine
         {
             invocations.Add(new Invocation { Target = target, Method = method, Time = Time.time + delay });
         }
-
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            invocations.RemoveAll(inv => inv.Target == target && (method == null || inv.Method == method));
-        }
     }
 }

@@ -10,25 +10,20 @@ namespace UnityEngine
         public static float unscaledTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get; private set; }
-        public static int frameCount { get; private set; }
 
         internal static void Advance(float step)
         {
-            frameCount++;
             unscaledDeltaTime = step;
             unscaledTime += step;
             realtimeSinceStartup += step;
             deltaTime = step * timeScale;
             time += deltaTime;
-            timeSinceLevelLoad += deltaTime;
         }
 
         internal static void Reset()
         {
             timeScale = 1f;
-            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = 0f;
-            frameCount = 0;
+            time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = 0f;
         }
     }
 }
