@@ -82,6 +82,12 @@ public class PlayCutsceneVoice : CinemaGlobalEvent
 
 	public override void Trigger()
     {
+        if (Base.Instance != null)
+        {
+            SoundControl sound = Base.Instance.SoundControl;
+            sound.VoiceSource.clip = this.Voice;
+            sound.Play(sound.VoiceSource);
+        }
     }
 
     public override void Reverse()

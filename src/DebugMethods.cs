@@ -170,7 +170,7 @@ public class DebugMethods : MonoBehaviour {
     /// </summary>
     public void Download() {
         if (isDownloading) return;
-        if (SceneManager.GetActiveScene().name == "Scenes/title") {
+        if (SceneManager.GetActiveScene().name == "title") {
             StartCoroutine(DownloadAssetBundle());
         } else {
             Debug.LogWarning("Download data: Not in title scene");
@@ -223,9 +223,30 @@ public class DebugMethods : MonoBehaviour {
         }
     }
 
-    public void GameSnapshot() { }
+    public void GameSnapshot() {
+        var keeper = FindObjectOfType<GameKeeper>();
+        if (keeper != null) {
+            Snapshot = GameKeeper.NewRecord(keeper.View, keeper.SourceBlocks);
+        }
+    }
 
-    public void LoadSnapshot() { }
+    /// <summary>
+    /// Writes the snapshot when the current scene is left, after the scene's own unload hook (the
+    /// game keeper's drops its record), so the game scene that loads next resumes it.
+    /// </summary>
+    public void LoadSnapshot() {
+        if (Snapshot == null) return;
+        var leave = Base.Instance.LoadingCtrl.WaitForUnload;
+        Base.Instance.LoadingCtrl.WaitForUnload = () => SaveSnapshot(leave);
+        Base.Instance.LoadingCtrl.LoadScene("Scenes/game");
+    }
+
+    IEnumerator SaveSnapshot(System.Func<IEnumerator> leave) {
+        if (leave != null) {
+            yield return leave();
+        }
+        GameKeeper.SaveInDataPath(GameKeeper.path, Snapshot);
+    }
 
     /// <summary>
     /// Checks the full scene path rather than its name, then hides this panel after forcing the

@@ -11,7 +11,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 /// </summary>
 public class GameKeeper : MonoBehaviour
 {
-    private const string path = "game.snapshot";
+    public const string path = "game.snapshot";
 
     [Serializable]
     public class Record

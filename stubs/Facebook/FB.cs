@@ -1,8 +1,11 @@
 // Stand-in for Facebook.Unity's FB and AccessToken (sign-in stand-in): the setting FB_USER ("id:name") names the
 // signed-in user and FB_FRIENDS ("id:name,id:name") their friends, read at each call; without FB_USER, login is
-// cancelled; Graph answers /me and /me/friends from them, and pictures come back without an image.
+// cancelled; Graph answers /me and /me/friends from them, and /{id}/picture with a blank placeholder picture.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Web;
+using UnityEngine;
 
 namespace Facebook.Unity
 {
@@ -76,7 +79,7 @@ namespace Facebook.Unity
                 callback(result);
         }
 
-        /// <summary>Answers /me, /me/friends and /{id}/picture (no image); other paths are an error.</summary>
+        /// <summary>Answers /me, /me/friends and /{id}/picture; other paths are an error.</summary>
         public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback)
         {
             string[] path = query.Split('?')[0].Trim('/').Split('/');
@@ -94,11 +97,34 @@ namespace Facebook.Unity
                 result = new Result(new Dictionary<string, object> { { "data", data } });
             }
             else if (path.Length == 2 && path[1] == "picture")
-                result = Result.Failed("no image: pictures are not served here");
+                result = Picture(path[0], query);
             else
                 result = Result.Failed("Unsupported get request: " + query);
             if (callback != null)
                 callback(result);
+        }
+
+        /// <summary>
+        /// With redirect=false (the only form asked here) Graph answers data.url, the address of the picture; here that is a
+        /// blank placeholder PNG of the asked size (50 by 50 by default) written under temporaryCachePath/facebook. The
+        /// JSON answer carries the small texture Unity makes of data that is not an image.
+        /// </summary>
+        static Result Picture(string id, string query)
+        {
+            var args = HttpUtility.ParseQueryString(query.Substring(query.IndexOf('?') + 1));
+            int width, height;
+            if (!int.TryParse(args["width"], out width))
+                width = 50;
+            if (!int.TryParse(args["height"], out height))
+                height = width;
+            string file = Path.Combine(Application.temporaryCachePath, "facebook", id + ".png");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, new Texture2D(width, height).EncodeToPNG());
+            var data = new Dictionary<string, object>
+            {
+                { "url", new Uri(file).AbsoluteUri }, { "width", width }, { "height", height }, { "is_silhouette", true }
+            };
+            return new Result(new Dictionary<string, object> { { "data", data } }) { Texture = new Texture2D(8, 8) };
         }
 
         internal static string[] Users(string setting)

@@ -1,5 +1,5 @@
 // Stand-in for Facebook.Unity's results (sign-in stand-in): IResult, ILoginResult and IGraphResult over the JSON the
-// stand-in FB answers with; a Graph result never carries an image.
+// stand-in FB answers with and the texture made of the answer.
 using System.Collections.Generic;
 using MiniJSON;
 using UnityEngine;
@@ -27,10 +27,7 @@ namespace Facebook.Unity
         public string Error { get; private set; }
         public IDictionary<string, object> ResultDictionary { get; private set; }
         public string RawResult { get; private set; }
-        public Texture2D Texture
-        {
-            get { return null; }
-        }
+        public Texture2D Texture { get; set; }
         public bool Cancelled { get; set; }
 
         public Result(Dictionary<string, object> data)

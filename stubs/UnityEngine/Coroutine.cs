@@ -24,6 +24,11 @@ namespace UnityEngine
         internal bool AtEndOfFrame { get; private set; }
         internal int LastFrame { get; private set; }
 
+        internal bool WaitsOnLoad
+        {
+            get { return !Done && waitingFor is AsyncOperation; }
+        }
+
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             Owner = owner;

@@ -33,12 +33,16 @@ namespace UnityEngine
 
         public static int FrameCount { get; private set; }
 
-        /// <summary>Runs one frame: time moves on, scene loads, Start, Update, coroutines, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: time moves on, scene loads, coroutines awaiting them, Start, Update, coroutines, LateUpdate, end of frame, destroys.</summary>
         public static void Frame()
         {
             FrameCount++;
             Time.Advance(FrameTime);
             SceneManager.ProcessLoads();
+            // As in Unity, a coroutine waiting on a scene load goes on before the loaded scene's Start.
+            foreach (Coroutine c in coroutines.ToArray())
+                if (c.WaitsOnLoad)
+                    c.Step();
 
             foreach (MonoBehaviour b in Snapshot())
                 if (!b.started && Runs(b))
@@ -278,7 +282,6 @@ namespace UnityEngine
             Disable(c);
             if (c.awoken)
                 Send(c, "OnDestroy");
-            c.destroyed = true;
             MonoBehaviour mb = c as MonoBehaviour;
             if (mb != null)
             {
@@ -286,6 +289,7 @@ namespace UnityEngine
                 coroutines.ForEach(co => { if (co.Owner == mb) co.Stop(); });
                 invocations.RemoveAll(inv => inv.Target == mb);
             }
+            c.destroyed = true;
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)

@@ -1,6 +1,8 @@
 // Stand-in for UnityEngine.WWW, Caching, AssetBundle, AssetBundleManifest and Hash128 (network stand-in): there is
-// no network here, so a request is done at once with an error, nothing is cached and no bundle loads.
+// no network here, so a request is done at once with an error, nothing is cached and no bundle loads. A local
+// (file://) url is read from its file.
 using System;
+using System.IO;
 
 namespace UnityEngine
 {
@@ -9,11 +11,25 @@ namespace UnityEngine
         internal const string NoNetwork = "Cannot connect to destination host (no network here)";
 
         readonly string requestUrl;
+        readonly byte[] data;
+        readonly string fault;
 
         public WWW(string url)
         {
             requestUrl = url;
-            Debug.Log("WWW " + url + ": " + NoNetwork);
+            if (!url.StartsWith("file://"))
+                fault = NoNetwork;
+            else
+                try
+                {
+                    data = File.ReadAllBytes(new Uri(url).LocalPath);
+                }
+                catch (IOException e)
+                {
+                    fault = e.Message;
+                }
+            if (fault != null)
+                Debug.Log("WWW " + url + ": " + fault);
         }
 
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc)
@@ -43,12 +59,12 @@ namespace UnityEngine
 
         public string error
         {
-            get { return NoNetwork; }
+            get { return fault; }
         }
 
         public byte[] bytes
         {
-            get { return new byte[0]; }
+            get { return data ?? new byte[0]; }
         }
 
         public AssetBundle assetBundle
@@ -56,10 +72,15 @@ namespace UnityEngine
             get { return null; }
         }
 
-        // As in Unity for data that is not an image: a small blank texture.
+        // The image loaded, or as in Unity for data that is not an image: a small blank texture.
         public Texture2D texture
         {
-            get { return new Texture2D(8, 8); }
+            get
+            {
+                Texture2D image = new Texture2D(8, 8);
+                image.LoadImage(bytes);
+                return image;
+            }
         }
 
         public void Dispose()
