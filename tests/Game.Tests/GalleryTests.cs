@@ -71,4 +71,31 @@ public class GalleryTests : EngineTest
         Assert.True(MainScene.GalleryDialog.gameObject.activeSelf);
         Assert.DoesNotContain("Exception", MainScene.Log.ToString());
     }
+
+    [Fact]
+    public void ACutscenesVoicePlaysOnTheVoiceSourceWithTheSoundOnAndSkippingFadesItOut()
+    {
+        MainScene.Boot();
+        AudioClip voice = new AudioClip();
+        SceneManager.SetContent("cutscene_bg01", () =>
+        {
+            CutsceneScene<PlayCutsceneVoice>(null);
+            Object.FindObjectOfType<PlayCutsceneVoice>().Voice = voice;
+            GameScene.Child(null, "Skipper").AddComponent<CutsceneSkipper>();
+        });
+        AudioSource source = Base.Instance.SoundControl.VoiceSource;
+        Base.Instance.SoundControl.AudioSwitch = false;
+        MainScene.Load("cutscene_bg01");
+        Assert.False(source.isPlaying);
+
+        Base.Instance.SoundControl.AudioSwitch = true;
+        Trigger();
+        Assert.Same(voice, source.clip);
+        Assert.True(source.isPlaying);
+
+        Object.FindObjectOfType<CutsceneSkipper>().SkipToPath();
+        Assert.True(PlayerLoop.RunUntil(() => !source.isPlaying, 60));
+        Assert.Equal(1f, source.volume);
+        MainScene.Run("Scenes/main");
+    }
 }

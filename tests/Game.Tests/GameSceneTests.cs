@@ -424,6 +424,25 @@ public class GameSceneTests : EngineTest
     }
 
     [Fact]
+    public void TheFirstClearOfTheTwentyFifthStationAsksForARatingAndASecondDoesNot()
+    {
+        Base game = GameScene.Boot();
+        game.PlayerData.Stage.Update("s025", StageState.Open, 0, 0);
+        MapManager.Map = "main";
+        for (int play = 0; play < 2; play++)
+        {
+            GameScene.Play("s025");
+            GameView view = GameScene.View;
+            GameScene.Close(view.GoalDialog.Dialog);
+            view.WinNow();
+            Assert.True(PlayerLoop.RunUntil(() => view.ResultUI.transform.Find("winPanel").gameObject.activeSelf, 600));
+            view.Restart();
+            Assert.Equal(play == 0, UnityEngine.Object.FindObjectOfType<AndroidRateUsPopUp>() != null);
+            PlayerLoop.Run(2);
+        }
+    }
+
+    [Fact]
     public void AFreeStageOutOfStepsIsLost()
     {
         GameScene.Boot();

@@ -145,6 +145,7 @@ public static class MainScene
         Main.EventButton = Child(canvas, "EventButton");
         Main.EventGotoButton = Child(canvas, "EventGoto").AddComponent<Button>();
         Set(Main, "optionUIAdapter", mainObject.AddComponent<OptionUIAdapter>());
+        Set(Main, "backToTopFuncButton", new OptionUIAdapter.FuncButtonData { TextKey = "quit" });
         Set(Main, "quitTutorButton", Child(canvas, "QuitTutor"));
         Main.DailyBonusDialog = Dialog(canvas, "DailyBonus");
         GalleryDialog = Main.GalleryDialog = Dialog(canvas, "GalleryDialog");
@@ -191,7 +192,10 @@ public static class MainScene
         Set(station, "openedStationNumberText", Add<Text>(go, "OpenedNumber"));
         Set(station, "clearedStationNumberText", Add<Text>(go, "ClearedNumber"));
         Set(station, "medalObj", Add<Image>(go, "Medal"));
-        Set(station, "fbFriendRoot", Child(go, "Friends").transform);
+        GameObject friends = Child(go, "Friends");
+        Set(station, "fbFriendRoot", friends.transform);
+        FBProfileUI friend = Add<FBProfileUI>(friends, "Friend");
+        Set(friend, "headImg", friend.gameObject.AddComponent<RawImage>());
         station.Chest = Child(go, "Chest");
         return go;
     }

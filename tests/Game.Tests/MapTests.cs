@@ -121,4 +121,18 @@ public class MapTests : EngineTest
             Stages.Read(settings.StageList, settings.MaxStage);
         }
     }
+
+    [Fact]
+    public void TheOptionSceneIsReloadedOnEverySceneChangeSoItHoldsOneQuitButton()
+    {
+        MainScene.Boot();
+        StationManager.CurrentStation = "a001";
+        MainScene.Load("Scenes/main");
+        MainScene.Load("Scenes/main");
+        MainScene.Load("Scenes/main");
+
+        Assert.Single(OptionUI.Instance.FuncButtonList, b => b.GetComponentInChildren<LangTextCtrl>().LangKey == "quit");
+        // Nothing of the map scene left behind runs on.
+        Assert.DoesNotContain("Coroutine couldn't be started", MainScene.Log.ToString());
+    }
 }

@@ -113,4 +113,27 @@ public class RemoteSaveTests : GameTest
         Assert.Equal(2, Stored().Length);
         Assert.Single(Stored(), s => s.Contains("\"222\""));
     }
+
+    [Fact]
+    public void AFriendWithProgressShowsAtItsStationOnTheMap()
+    {
+        Base game = Device("bob", "222:Bob");
+        game.PlayerData.UpdateStageProgress("a002");
+        game.PlayerData.Save();
+        Connect(game);
+
+        PlayerLoop.Reset();
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(DataPath, "ann"));
+        Environment.SetEnvironmentVariable("FB_USER", "111:Ann");
+        Environment.SetEnvironmentVariable("FB_FRIENDS", "222:Bob");
+        MainScene.Boot();
+        Connect(Base.Instance);
+        StationManager.CurrentStation = "a001";
+        MainScene.Load("Scenes/main");
+
+        FBProfileUI friend = MainScene.Marker("a002").GetComponentInChildren<FBProfileUI>();
+        Assert.NotNull(friend);
+        Assert.Equal(200, friend.GetComponent<RawImage>().texture.width);
+        Assert.Null(MainScene.Marker("a001").GetComponentInChildren<FBProfileUI>());
+    }
 }

@@ -7,8 +7,8 @@ using Xunit;
 public class StoreTests : GameTest
 {
     const string Starter = "com.brirenix.ralterel.starterpack";
-    Text packTitle;
-    Transform showcases;
+    Text packTitle, multiPackTitle;
+    Transform showcases, multiPackShowcases;
     DialogController succeeded, failed;
 
     /// <summary>Scenes/store: StoreControl tagged "Store", with its dialogs and the pack dialog's title, price and showcases.</summary>
@@ -22,8 +22,17 @@ public class StoreTests : GameTest
         DialogController packDialog = Dialog(root, "packDialog");
         Set(store, "packDialog", packDialog);
         GameObject pack = packDialog.gameObject;
-        foreach (string name in new[] { "multiPackDialog", "processingPanel" })
-            Set(store, name, Dialog(root, name));
+        Set(store, "processingPanel", Dialog(root, "processingPanel"));
+        DialogController multiPack = Dialog(root, "multiPackDialog");
+        Set(store, "multiPackDialog", multiPack);
+        LangTextCtrl multiTitle = Child(multiPack.gameObject, "Title").AddComponent<LangTextCtrl>();
+        multiPackTitle = multiTitle.GetComponent<Text>();
+        Set(store, "multiPackTitleText", multiTitle);
+        Set(store, "multiPackShowcaseRoot", multiPackShowcases = Child(multiPack.gameObject, "Showcases").transform);
+        GameObject model2 = Child(root, "Showcase2Model");
+        model2.AddComponent<RectTransform>();
+        GameScene.Fill(model2.AddComponent<StoreShowcase2UI>());
+        Set(store, "multiPackShowcaseModel", model2);
         Set(store, "purchaseSucceedPanel", succeeded = Dialog(root, "succeeded"));
         Set(store, "purchaseErrorPanel", failed = Dialog(root, "failed"));
         LangTextCtrl title = Child(pack, "Title").AddComponent<LangTextCtrl>();
@@ -91,5 +100,24 @@ public class StoreTests : GameTest
         StoreControl.Instance.Buy("no.such.pack");
         PlayerLoop.Run(5);
         Assert.True(failed.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void TheMultiPackDialogListsTheHeartPacksAndAnUnpaidOneGrantsNothing()
+    {
+        Launch(StoreScene);
+        StoreAdapter adapter = Child(null, "StoreAdapter").AddComponent<StoreAdapter>();
+        PlayerLoop.Run(2);
+        int hearts = HeartManager.HeartCount;
+
+        adapter.OpenMultiPackDialog("com.example.game.heart");
+        Assert.Equal("Hearts", multiPackTitle.text);
+        StoreShowcase2UI[] packs = multiPackShowcases.GetComponentsInChildren<StoreShowcase2UI>();
+        Assert.Equal(new[] { "5", "10", "20" }, packs.Select(p => p.transform.Find("buyNum").GetComponent<Text>().text));
+
+        packs[1].Buy();
+        PlayerLoop.Run(5);
+        Assert.Equal(hearts, HeartManager.HeartCount);
+        Assert.False(succeeded.gameObject.activeSelf);
     }
 }
