@@ -120,10 +120,7 @@ namespace Facebook.Unity
             string file = Path.Combine(Application.temporaryCachePath, "facebook", id + ".png");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllBytes(file, new Texture2D(width, height).EncodeToPNG());
-            var data = new Dictionary<string, object>
-            {
-                { "url", new Uri(file).AbsoluteUri }, { "width", width }, { "height", height }, { "is_silhouette", true }
-            };
+            var data = new Dictionary<string, object> { { "url", new Uri(file).AbsoluteUri } };
             return new Result(new Dictionary<string, object> { { "data", data } }) { Texture = new Texture2D(8, 8) };
         }
 
