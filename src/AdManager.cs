@@ -74,8 +74,6 @@ public class AdManager : MonoBehaviour {
 
     public void ShowVideo(){
 		if (Base.Instance.Settings.EnableAd && videoAds.Count > 0) {
-			AudioListener.volume = 0;
-
 			// A random start spreads plays across providers, and the loop wraps. With 2 providers
 			// and offset 1, it checks index 1, then 0. Only the first ready one is shown.
 			int offset = UnityEngine.Random.Range (0, videoAds.Count);
@@ -83,6 +81,7 @@ public class AdManager : MonoBehaviour {
 			for (int i = 0; i < videoAds.Count; i++) {
 				int index = (i + offset) % videoAds.Count;
 				if (videoAds [index].HasVideo ()) {
+					AudioListener.volume = 0;
 					videoAds [index].ShowVideo ();
 					break;
 				}

@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using DG.Tweening;
@@ -45,9 +46,11 @@ public class Base : MonoBehaviour
 		SceneManager.LoadScene("Scenes/splash", LoadSceneMode.Additive);
 	}
 
-    void Start(){
-        // Splash becomes the active scene. The promo manager is then moved into this object's
-        // scene so it shares Base's lifetime.
+    IEnumerator Start(){
+        // Splash becomes the active scene once its load, asked for in Awake, completes a frame
+        // later. The promo manager is then moved into this object's scene so it shares Base's
+        // lifetime.
+        yield return null;
         SceneManager.SetActiveScene(SceneManager.GetSceneByName("Scenes/splash"));
 
         GameObject zpm = new GameObject("AlvaraPromoManager");

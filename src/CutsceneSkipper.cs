@@ -24,7 +24,7 @@ public class CutsceneSkipper : MonoBehaviour
         }
 
         if(
-            !Base.Instance.Settings.EnableWhite
+            Base.Instance != null && !Base.Instance.Settings.EnableWhite
             )
         {
             if (!this.ShareButton.activeSelf)

@@ -21,6 +21,7 @@ public class DebugMethods : MonoBehaviour {
 
 	void OnEnable(){
 		musicToggle.isOn = Base.Instance.SoundControl.MusicSwitch;
+		musicToggle.onValueChanged.RemoveListener(Base.Instance.SoundControl.OnMusicToggle);
 		musicToggle.onValueChanged.AddListener(Base.Instance.SoundControl.OnMusicToggle);
 		if(Base.Instance.PlayerData.IsConnected() && !profileSet){
 			SetProfile();
@@ -91,6 +92,7 @@ public class DebugMethods : MonoBehaviour {
 	/// connection completes.
 	/// </summary>
 	public void FBConnect(){
+		Base.Instance.PlayerData.ConnectSuccessEvent.RemoveListener(SetProfile);
 		Base.Instance.PlayerData.ConnectSuccessEvent.AddListener(SetProfile);
 		Base.Instance.PlayerData.Connect();
 	}

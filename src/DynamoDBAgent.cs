@@ -102,10 +102,13 @@ public class DynamoDBAgent : MonoBehaviour, IRemoteDatabase
 	/// </summary>
 	IEnumerator FetchProfilePic (string id, string url)
 	{
-		WWW www = new WWW (url);
-		yield return www;
+		using (WWW www = new WWW (url)) {
+			yield return www;
 
-		Common.SaveTextureToFile (www.texture, profileDir + "/" + id + ".png");
+			if (string.IsNullOrEmpty (www.error)) {
+				Common.SaveTextureToFile (www.texture, profileDir + "/" + id + ".png");
+			}
+		}
 	}
 
 	//Init the FB SDK
@@ -175,6 +178,7 @@ public class DynamoDBAgent : MonoBehaviour, IRemoteDatabase
 	public void Disconnect (UnityAction callback)
 	{
 		StopAllCoroutines ();
+		isBatchLoading = false;
 		if (credentials != null) {
 			credentials.ClearCredentials ();
 		}

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class EventPackManager : MonoBehaviour
 {
@@ -121,11 +122,11 @@ public class EventPackManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Seconds since the Unix epoch in UTC, stored as text through the current culture's ToString.
+	/// Seconds since the Unix epoch in UTC, stored as text in the invariant culture.
 	/// </summary>
 	private static string UtcNowTimestamp()
 	{
-		return (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalSeconds.ToString();
+		return (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalSeconds.ToString(CultureInfo.InvariantCulture);
 	}
 
 	private static float SecFromTimestamp(string ts)
@@ -133,7 +134,7 @@ public class EventPackManager : MonoBehaviour
 		if (ts.Length > 0)
 		{
 			double sec = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalSeconds;
-			return (float)(sec - Convert.ToDouble(ts));
+			return (float)(sec - Convert.ToDouble(ts, CultureInfo.InvariantCulture));
 		}
 		else
 		{

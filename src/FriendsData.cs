@@ -203,6 +203,10 @@ public class FriendsData : MonoBehaviour
     {
       item.Value.Delete();
     }
+    foreach (var id in friendStageProgress.Keys)
+    {
+      new StageData(id).Delete();
+    }
     friendStageProgress.Clear();
     friendStage.Clear();
     scoreData.Clear();

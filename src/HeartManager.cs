@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -25,14 +26,14 @@ public class HeartManager : MonoBehaviour {
     {
         // Both helpers use seconds since the Unix epoch in UTC, so device time zone changes do not
         // shift the countdown.
-        return (DateTime.UtcNow.AddSeconds(leftSec)-new DateTime(1970,1,1,0,0,0)).TotalSeconds.ToString();
+        return (DateTime.UtcNow.AddSeconds(leftSec)-new DateTime(1970,1,1,0,0,0)).TotalSeconds.ToString(CultureInfo.InvariantCulture);
     }
 
     //Returns the number of seconds after the current UTC time from the given timestamp
     public static float LeftSecFromTimestamp(string ts)
     {
         double sec = (DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0)).TotalSeconds;
-        return (float)(Convert.ToDouble(ts) - sec);
+        return (float)(Convert.ToDouble(ts, CultureInfo.InvariantCulture) - sec);
     }
 
     void Start()

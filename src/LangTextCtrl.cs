@@ -147,6 +147,9 @@ public class LangTextCtrl : MonoBehaviour {
             SettingList.Add (setting);
             needUpdate = true;
         }
+        if (needUpdate && langType == LangManager.GetLanguage ()) {
+            UpdateUI (langType);
+        }
     }
 
     public TextSetting GetTextSetting(string langType) {

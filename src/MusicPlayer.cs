@@ -68,6 +68,7 @@ public class MusicPlayer : MonoBehaviour {
         isEnabled = true;
 
         if (currentSource != null) {
+            currentSource.volume = 1f;
             currentSource.gameObject.SetActive (true);
             if (!currentSource.isPlaying) {
                 currentSource.Play ();

@@ -110,7 +110,7 @@ public class SoundControl : MonoBehaviour {
 				break;
 			}
 
-			float v = 1f - ( timer / VoiceFadeTime );
+			float v = ov * ( 1f - ( timer / VoiceFadeTime ) );
 
 			if ( v < 0 ) {
 				v = 0;

@@ -51,7 +51,7 @@ public static class StaticMethods {
 			Debug.Log("Couldn't download resource");
 		}
 
-		callback(www.error);
+		callback(assetBundle != null ? null : www.error ?? "Couldn't download resource");
 
 	}
 

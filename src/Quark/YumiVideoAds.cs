@@ -48,9 +48,10 @@ namespace Quark
 
         public override bool HasVideo()
         {
-            AndroidJavaClass p = new AndroidJavaClass("com.brirenix.ralterel.unity.YumiPlugin");
-            bool isReceive = p.CallStatic<bool>("HasMedia");
-            return isReceive;
+            using (AndroidJavaClass p = new AndroidJavaClass("com.brirenix.ralterel.unity.YumiPlugin")) {
+                bool isReceive = p.CallStatic<bool>("HasMedia");
+                return isReceive;
+            }
         }
         public override void ShowVideo()
         {
@@ -62,6 +63,7 @@ namespace Quark
             // The checks run in order, so an event string holding more than one keyword is handled
             // by the first match.
             if(ev.Contains("FINISHED")) {
+                isPlaying = false;
                 onVideoFinished();
             }
             else if(ev.Contains("EXPOSURE")) {
@@ -69,9 +71,8 @@ namespace Quark
                 hasVideo = false;
             }
             else if(ev.Contains("CLOSED")) {
-                // A close raises finished only after an exposure, so closing without having shown
-                // a video rewards nothing. A FINISHED followed by an exposed close raises finished
-                // twice.
+                // A close raises finished only after an exposure not yet finished, so closing
+                // without having shown a video rewards nothing, and a FINISHED is not raised again.
                 if(isPlaying) {
                     isPlaying = false;
                     onVideoFinished();

@@ -3,7 +3,7 @@
 // chain of calls goes on logging instead of failing.
 namespace UnityEngine
 {
-    public class AndroidJavaObject
+    public class AndroidJavaObject : System.IDisposable
     {
         internal readonly string className;
 
@@ -25,6 +25,10 @@ namespace UnityEngine
         public void CallStatic(string methodName, params object[] args)
         {
             Answer<object>(methodName + "()");
+        }
+
+        public void Dispose()
+        {
         }
 
         public T CallStatic<T>(string methodName, params object[] args)

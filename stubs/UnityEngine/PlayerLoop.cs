@@ -33,11 +33,18 @@ namespace UnityEngine
 
         public static int FrameCount { get; private set; }
 
-        /// <summary>Runs one frame: time moves on, scene loads, coroutines awaiting them, Start, Update, coroutines, LateUpdate, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: time moves on, Start of what woke before, scene loads, coroutines awaiting them, Start, Update, coroutines, LateUpdate, end of frame, destroys.</summary>
         public static void Frame()
         {
             FrameCount++;
             Time.Advance(FrameTime);
+            // As in Unity, what woke before this frame starts before the loads asked for then complete.
+            foreach (MonoBehaviour b in Snapshot())
+                if (!b.started && Runs(b))
+                {
+                    b.started = true;
+                    Send(b, "Start");
+                }
             SceneManager.ProcessLoads();
             // As in Unity, a coroutine waiting on a scene load goes on before the loaded scene's Start.
             foreach (Coroutine c in coroutines.ToArray())

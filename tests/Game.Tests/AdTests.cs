@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,5 +22,20 @@ public class AdTests : GameTest
         game.Settings.EnableAd = false;
         ads.ShowVideo();
         Assert.Equal(1, finished);
+        game.Settings.EnableAd = true;
+
+        // With only the Yumi provider, which has no video ready on this device, nothing is shown and the sound stays.
+        List<Quark.Ads> videoAds = (List<Quark.Ads>)typeof(AdManager).GetField("videoAds", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ads);
+        videoAds.RemoveAll(a => a is Quark.UnityAds);
+        ads.ShowVideo();
+        Assert.Equal(1, finished);
+        Assert.Equal(1f, AudioListener.volume);
+
+        // A Yumi video shown, finished and closed rewards once.
+        Quark.YumiVideoAds yumi = (Quark.YumiVideoAds)videoAds[0];
+        yumi.HandleEvent("EXPOSURE");
+        yumi.HandleEvent("FINISHED");
+        yumi.HandleEvent("CLOSED");
+        Assert.Equal(2, finished);
     }
 }

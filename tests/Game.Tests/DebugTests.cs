@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -31,6 +32,14 @@ public class DebugTests : EngineTest
         MainScene.Load("Scenes/title");
         debug.Download();
         Assert.Contains("WWW https://assets.example/levels", MainScene.Log.ToString());
+
+        // A download that holds no asset bundle is reported as failed.
+        string file = Path.Combine(DataPath, "levels");
+        File.WriteAllText(file, "no bundle");
+        string error = null;
+        debug.StartCoroutine(StaticMethods.DownloadAssetBundle("file://" + file, "levels.assetbundle", e => error = e));
+        PlayerLoop.Run(2);
+        Assert.Equal("Couldn't download resource", error);
     }
 
     [Fact]

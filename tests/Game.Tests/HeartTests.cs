@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Xunit;
 
@@ -45,7 +46,14 @@ public class HeartTests : GameTest
         Base game = Launch();
         game.PlayerData.SetInt(HeartManager.HeartKey, 1);
         // The next heart fell due two intervals and 100 s ago: three hearts came back, the next is 100 s under way.
+        // It was saved under a language with a decimal comma; the device's language changed since.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        comma.NumberFormat.NumberGroupSeparator = ".";
+        CultureInfo.CurrentCulture = comma;
         game.PlayerData.SetString(HeartManager.HeartNextTimeKey, HeartManager.LeftSecTimestamp(-2 * PublisherValues.RecoveryTime - 100));
+        CultureInfo.CurrentCulture = culture;
         game.PlayerData.Save();
 
         game = Relaunch();

@@ -3,13 +3,14 @@ using Xunit;
 
 public class SoundOptionTests : GameTest
 {
-    AudioSource menu;
+    AudioSource menu, map;
 
-    /// <summary>The music scene's MusicSourceRoot, with one track.</summary>
+    /// <summary>The music scene's MusicSourceRoot, with two tracks.</summary>
     void MusicRoot()
     {
         GameObject root = new GameObject("bgms");
         menu = Child(root, "Menu").AddComponent<AudioSource>();
+        map = Child(root, "Map").AddComponent<AudioSource>();
         root.AddComponent<MusicSourceRoot>();
     }
 
@@ -22,9 +23,17 @@ public class SoundOptionTests : GameTest
         Assert.True(menu.isPlaying);
         Assert.True(MusicToggle.isOn && SoundToggle.isOn);
 
+        // Switched off during a crossfade and on again, the new track plays at full volume.
+        game.SoundControl.BGMPlayer.Play("Map");
+        PlayerLoop.Run(30);
+        MusicToggle.isOn = false;
+        MusicToggle.isOn = true;
+        Assert.True(map.isPlaying);
+        Assert.Equal(1f, map.volume);
+
         MusicToggle.isOn = false;
         SoundToggle.isOn = false;
-        Assert.False(menu.isPlaying);
+        Assert.False(map.isPlaying);
         game.SoundControl.Play(game.SoundControl.UISource);
         Assert.False(game.SoundControl.UISource.isPlaying);
 
