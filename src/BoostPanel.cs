@@ -164,6 +164,10 @@ public class BoostPanel : MonoBehaviour
 		yield return new WaitForSeconds(BoostPopupTime);
 
 		for (int i = 0; i < boostKinds.Length; i++) {
+			// With fewer rated kinds than slots, a slot left at Count shows no icon.
+			if (boostKinds[i] == Boost.Kinds.Count) {
+				continue;
+			}
             BoostIconEffects[i].SetActive(true);
 			Base.Instance.SoundControl.PlayOneShot(Base.Instance.SoundControl.EffectSource, PopBoostSound[i]);
 			yield return new WaitForSeconds(BoostPopupTime);
@@ -171,8 +175,8 @@ public class BoostPanel : MonoBehaviour
             SelectedBoostIcons[i].sprite = SelectedBoostSprites[(int)boostKinds[i]];
 		}
 
-		foreach (var toggle in BoostToggles) {
-			toggle.interactable = true;
+		for (int i = 0; i < BoostToggles.Length; i++) {
+			BoostToggles[i].interactable = boostKinds[i] != Boost.Kinds.Count;
 		}
     }
 

@@ -213,8 +213,12 @@ public class Cell : IEquatable<Cell>, IEqualityComparer<Cell> {
         return false;
     }
 
+    public override int GetHashCode() {
+        return GetHashCode(this);
+    }
+
     public int GetHashCode(Cell cell) {
-        // Hashes this instance's fields, not the argument cell's.
-        return ((byte)Color << 24) + ((byte)Tag << 16) + (HitPoint << 8) + Serial;
+        // Empty cells are all equal, so they share one hash.
+        return cell.IsEmpty() ? 0 : ((byte)cell.Color << 24) + ((byte)cell.Tag << 16) + (cell.HitPoint << 8) + cell.Serial;
     }
 }

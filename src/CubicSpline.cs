@@ -42,9 +42,7 @@ public class CubicSpline : MonoBehaviour
         N = stationManager.childCount;
         // Fewer than 3 stations, or Section below 2, skips solving, and Build then draws only the
         // station points.
-        if (N < 3) proc = false;
-
-        if (Section < 2)
+        if (N < 3 || Section < 2)
         {
             Section = 1;
             proc = false;

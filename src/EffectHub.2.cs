@@ -22,7 +22,7 @@ public class NexusLinkScaler: MonoBehaviour{
 			var bouns = renderer.material.GetVector("_Bounds");
 			// The third bounds component receives 1 - scale, so a full-length link (scale 1)
 			// writes 0 there and shorter links write larger values.
-			bouns.Set(bouns.x, bouns.y, 1f - scale, bouns.z);
+			bouns.Set(bouns.x, bouns.y, 1f - scale, bouns.w);
 			renderer.material.SetVector("_Bounds", bouns);
 		}
 		
@@ -115,12 +115,11 @@ public class SuperNexusEffect: Effect{
 		localPosition = local;
 		// Copies the list so the later pruning never changes the caller's list.
 		hits = new List<Vector3> (h);
-		// Farthest hits come first. The comparer never returns 0, so equal distances have no
-		// stable order.
+		// Farthest hits come first; equal distances have no stable order.
 		hits.Sort ((x, y) => {
 			var xMag = (x - localPosition).sqrMagnitude;
 			var yMag = (y - localPosition).sqrMagnitude;
-			if (xMag > yMag) return -1; else return 1;
+			return yMag.CompareTo (xMag);
 		});
 
 		// The whole effect lasts as long as the link particle system.
@@ -157,7 +156,7 @@ public class SuperNexusEffect: Effect{
 			float dis = Vector2.Distance (maxp, localPosition);
 
 			for(int j = i + 1; j < hits.Count; j++){
-				if(GetDistanceToLine(hits[j], a, b, c, dis) < 0.64){
+				if(GetDistanceToLine(hits[j], a, b, c, dis) < 0.64 && Vector3.Dot(hits[j] - localPosition, maxp - localPosition) > 0){
 					hits.RemoveAt(j);
 					j--;
 				}

@@ -6,6 +6,7 @@ public class GameBlock : MonoBehaviour
 {
     public int Column, Row;
     Cell cell;
+    Cell.Tags clearedTag;
     bool isInGroup;
     [SerializeField] SpriteRenderer sprite, decal, groupMask, groupEffect;
     public static Animator MasterGroupEffectAnimator = null;
@@ -330,7 +331,7 @@ public class GameBlock : MonoBehaviour
         Sequence subSeq = seq;
 
         PlayParticleSystem(mainSeq, prefab, transform);
-        PlayGoalEffect(mainSeq, cell.Tag);
+        PlayGoalEffect(mainSeq, clearedTag);
         subSeq = PlayClearAnimation(mainSeq, transform);
         subSeq.AppendCallback(()=>transform.localScale = Vector3.one).AppendCallback(UpdateSprite);
 		
@@ -361,6 +362,7 @@ public class GameBlock : MonoBehaviour
                 subSeq = mainSeq;
             }
 
+            clearedTag = tmp.Tag;
             if (tmp.IsHoly())
             {
                 holyList.Add(this);

@@ -42,14 +42,13 @@ public class MapManager : StateBehaviour
                 StageData stageData = Base.Instance.PlayerData.Stage;
                 List<string> stationList = Maps.Dict[map].StationNames;
                 string defaultStation = stationList[0];
-                // defaultStation follows the last station that is not locked. The first locked one
-                // then puts the player there, so with stations open, open, locked the second is
-                // chosen. If no station is locked, CurrentStation stays as it was.
+                // defaultStation follows the last station that is not locked, and the player is put
+                // there, so with stations open, open, locked the second is chosen. If no station is
+                // locked, the last one is.
                 foreach (string s in stationList)
                 {
                     if (stageData.GetState(s) == StageState.Lock)
                     {
-                        StationManager.CurrentStation = defaultStation;
                         break;
                     }
                     else
@@ -57,6 +56,7 @@ public class MapManager : StateBehaviour
                         defaultStation = s;
                     }
                 }
+                StationManager.CurrentStation = defaultStation;
             }
         }
         get

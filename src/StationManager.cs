@@ -289,7 +289,7 @@ public class StationManager : StateBehaviour
             int index = i + stationBeg - HalfDynamicStationInstance;
             GameObject go = Instantiate(stationPrefab);
             Station station = go.GetComponent<Station>();
-            if (index < 0 || index > stations.Length - 1 || index > currentMap.StationNames.Count - 1)
+            if (index < 0 || index > currentMap.StationNames.Count - 1)
             {
                 go.transform.SetParent(transform, false);
                 station.StationNumber = -1;

@@ -18,7 +18,7 @@ public class a012hint : MonoBehaviour {
         }
 
         // Turns off the thunder marker once the watched cell has become a cross tag.
-        if(upToBeDisableThunder.activeSelf && TutorManager.Instance.GameBlocks.GetComponent<GameView>().GetGame ().Grid.GetCell (upThunderX, upThunderY).Tag == Cell.Tags.Cross) {
+        if(upToBeDisableThunder.activeSelf && !Cell.IsNullOrEmpty (TutorManager.Instance.GameBlocks.GetComponent<GameView>().GetGame ().Grid.GetCell (upThunderX, upThunderY)) && TutorManager.Instance.GameBlocks.GetComponent<GameView>().GetGame ().Grid.GetCell (upThunderX, upThunderY).Tag == Cell.Tags.Cross) {
             upToBeDisableThunder.SetActive (false);
         }
 	}

@@ -66,6 +66,26 @@ public class BoostTests : EngineTest
     }
 
     [Fact]
+    public void ARateOfOneKindFillsOneSlotAndLeavesTheOthersUnpickable()
+    {
+        GameScene.Boot();
+        Stages.Dict["s003"]["boost_rate"] = "0/0/0/0/0/0/0/1/0";
+        try
+        {
+            GameScene.Play("s003", () => GameScene.BoostDialog.ScreenBeh.IsLaunch);
+            BoostPanel panel = GameScene.Boosts;
+            panel.UseRandomBoost();
+            Assert.True(PlayerLoop.RunUntil(() => !panel.BoostToggles[1].interactable && !panel.BoostToggles[2].interactable, 300));
+            Assert.Same(panel.BoostSprites[(int)Boost.Kinds.Extend], panel.BoostIcons[0].sprite);
+            Assert.True(panel.BoostToggles[0].interactable);
+        }
+        finally
+        {
+            Stages.Read(Base.Instance.Settings.StageList, Base.Instance.Settings.MaxStage);
+        }
+    }
+
+    [Fact]
     public void DeflectionRayBombCrossAndNexusChangeThePiecesOfTheOpenSlots()
     {
         GameScene.Boot();

@@ -396,6 +396,39 @@ public class GameSceneTests : EngineTest
     }
 
     [Fact]
+    public void ClearedSunAndMoonBlocksFlyToTheirOwnGoals()
+    {
+        GameScene.Boot();
+        GameScene.Play("a001");
+        GameView view = GameScene.View;
+        GameScene.Close(view.GoalDialog.Dialog);
+        // The sun block is the group's middle, where its bomb is made.
+        GameScene.Lay(".B.", "BhB", ".s.", "", "", "", "", "...g");
+        view.SunGoalView.SetCount(1);
+        view.MoonGoalView.SetCount(1);
+        string stars = view.StarGoalView.CountText.text;
+
+        GameScene.Tap(1, 0);
+        Assert.True(PlayerLoop.RunUntil(() => view.SunGoalView.CountText.text == "" && view.MoonGoalView.CountText.text == "", 600));
+        Assert.Equal(stars, view.StarGoalView.CountText.text);
+    }
+
+    [Fact]
+    public void ANexusLinkStretchedToLengthSetsOnlyItsBoundsThirdValue()
+    {
+        GameObject link = new GameObject("Link");
+        NexusLinkScaler scaler = link.AddComponent<NexusLinkScaler>();
+        ParticleSystem beam = GameScene.Child(link, "Beam").AddComponent<ParticleSystem>();
+        Material material = beam.gameObject.AddComponent<SpriteRenderer>().material;
+        material.SetVector("_Bounds", new Vector4(1f, 2f, 3f, 4f));
+        scaler.Links = new[] { beam };
+        scaler.Flares = new ParticleSystem[0];
+
+        scaler.SetScale(0.25f);
+        Assert.Equal(new Vector4(1f, 2f, 0.75f, 4f), material.GetVector("_Bounds"));
+    }
+
+    [Fact]
     public void AStageRewardIsGrantedOnTheFirstWinOnly()
     {
         Base game = GameScene.Boot();

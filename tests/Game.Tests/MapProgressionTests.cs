@@ -57,5 +57,12 @@ public class MapProgressionTests : EngineTest
         Assert.Equal("a002", StationManager.CurrentStation);
         Assert.NotNull(MainScene.Marker("a001"));
         Assert.DoesNotContain("Exception", MainScene.Log.ToString());
+
+        // Back to the teach map, cleared to its end, from a main station: the player goes to its last station.
+        MainScene.Stage("a002", StageState.Clear, 1, 100);
+        MainScene.Stage("a003", StageState.Clear, 1, 100);
+        StationManager.CurrentStation = "s001";
+        MapManager.Map = "teach";
+        Assert.Equal("a003", StationManager.CurrentStation);
     }
 }

@@ -50,6 +50,8 @@ public class MapTests : EngineTest
         Assert.Equal("250", PanelText("Score"));
         Assert.Equal(new[] { true, true, false }, Array.ConvertAll(MainScene.Panel.Stars, s => s.activeSelf));
         Assert.True(Shown(MainScene.Panel, "RandomGoal") && !Shown(MainScene.Panel, "RedGoal"));
+        // The stage's goal cells are all alike: one goal kind.
+        Assert.Single(ToCell.GetStageGoals("a001"));
         Assert.Equal(cleared.transform.position.y + 0.8f, Hero.Instance.transform.position.y, 3);
 
         ClosePanel();

@@ -1,3 +1,6 @@
+using System;
+using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -30,6 +33,19 @@ public class TutorialTests : EngineTest
         view.GoalDialog.Dialog.Close();
         view.GoalDialog.Dialog.OnDialogCloseComplete();
         Assert.True(dropHint.activeSelf);
+
+        // A thunder marker over a cell off the board stays up while the hint's cells hold blocks.
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        a012hint hint = GameScene.Child(null, "a012hint", false).AddComponent<a012hint>();
+        hint.watchX1 = hint.watchX2 = hint.watchY1 = hint.watchY2 = 3;
+        hint.upThunderX = Array.FindIndex(Enumerable.Range(0, 8).ToArray(), x => game.Grid.Cells[x, 7] == null);
+        hint.upThunderY = 7;
+        hint.upToBeDisableThunder = GameScene.Child(hint.gameObject, "Thunder");
+        hint.gameObject.SetActive(true);
+        PlayerLoop.Run(2);
+        Assert.True(hint.upToBeDisableThunder.activeSelf);
+        Assert.DoesNotContain("Exception", log.ToString());
 
         // A tap before the drop, and a drop on (1, 0) and (1, 1).
         GameScene.Tap(3, 3);
