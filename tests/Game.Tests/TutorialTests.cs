@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -34,12 +33,12 @@ public class TutorialTests : EngineTest
         view.GoalDialog.Dialog.OnDialogCloseComplete();
         Assert.True(dropHint.activeSelf);
 
-        // A thunder marker over a cell off the board stays up while the hint's cells hold blocks.
+        // A thunder marker just past the board's edge, where the grid has no cell, stays up while the hint's cells hold blocks.
         StringWriter log = new StringWriter();
         Console.SetOut(log);
         a012hint hint = GameScene.Child(null, "a012hint", false).AddComponent<a012hint>();
         hint.watchX1 = hint.watchX2 = hint.watchY1 = hint.watchY2 = 3;
-        hint.upThunderX = Array.FindIndex(Enumerable.Range(0, 8).ToArray(), x => game.Grid.Cells[x, 7] == null);
+        hint.upThunderX = 8;
         hint.upThunderY = 7;
         hint.upToBeDisableThunder = GameScene.Child(hint.gameObject, "Thunder");
         hint.gameObject.SetActive(true);
