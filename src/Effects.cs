@@ -19,11 +19,11 @@ public class NexusLinkScaler: MonoBehaviour{
 			ps.transform.localPosition = new Vector3(pos.x / scale, pos.y, pos.z);
 
 			var renderer = ps.GetComponent<Renderer>();
-			var bouns = renderer.material.GetVector("_Bounds");
+			var bounds = renderer.material.GetVector("_Bounds");
 			// The third bounds component receives 1 - scale, so a full-length link (scale 1)
 			// writes 0 there and shorter links write larger values.
-			bouns.Set(bouns.x, bouns.y, 1f - scale, bouns.w);
-			renderer.material.SetVector("_Bounds", bouns);
+			bounds.Set(bounds.x, bounds.y, 1f - scale, bounds.w);
+			renderer.material.SetVector("_Bounds", bounds);
 		}
 		
 		foreach(ParticleSystem ps in Flares){
