@@ -95,35 +95,34 @@ public class CrossEffect : Effect
 	
 	public override void Run ()
 	{
-		// v holds the horizontal sweep and h the vertical one, despite the names.
-		GameObject v, h;
+		GameObject horizontal, vertical;
 		
 
 		// Horizontal
 
 		{
-			v = Object.Instantiate (prefab);
-			v.transform.SetParent (parent, false);
+			horizontal = Object.Instantiate (prefab);
+			horizontal.transform.SetParent (parent, false);
 			// The horizontal sweep keeps the row of localPosition and takes its x from anchor, so
 			// the line is centred on the board rather than the cell.
-			v.transform.localPosition = new Vector3 (anchor.x, localPosition.y, localPosition.z);
-			Object.Destroy (v, v.GetComponent<ParticleSystem> ().duration);
+			horizontal.transform.localPosition = new Vector3 (anchor.x, localPosition.y, localPosition.z);
+			Object.Destroy (horizontal, horizontal.GetComponent<ParticleSystem> ().duration);
 		}
 
 		// Vertical
 		{
-			h = Object.Instantiate (prefab);
-			h.transform.SetParent (parent, false);
-			h.transform.localPosition = new Vector3 (localPosition.x, anchor.y, localPosition.z);
+			vertical = Object.Instantiate (prefab);
+			vertical.transform.SetParent (parent, false);
+			vertical.transform.localPosition = new Vector3 (localPosition.x, anchor.y, localPosition.z);
 			// Rotating the transform alone does not turn the particles; the root and its first
 			// three children also get their startRotation set to a quarter turn, so the prefab
 			// needs at least three children.
-			h.transform.localEulerAngles = new Vector3 (0, 0, 90);
-			h.GetComponent<ParticleSystem> ().startRotation = Mathf.PI / 2;
-			h.transform.GetChild (0).gameObject.GetComponent<ParticleSystem> ().startRotation = Mathf.PI / 2;
-			h.transform.GetChild (1).gameObject.GetComponent<ParticleSystem> ().startRotation = Mathf.PI / 2;
-			h.transform.GetChild (2).gameObject.GetComponent<ParticleSystem> ().startRotation = Mathf.PI / 2;
-			Object.Destroy (h, h.GetComponent<ParticleSystem> ().duration);
+			vertical.transform.localEulerAngles = new Vector3 (0, 0, 90);
+			vertical.GetComponent<ParticleSystem> ().startRotation = Mathf.PI / 2;
+			vertical.transform.GetChild (0).gameObject.GetComponent<ParticleSystem> ().startRotation = Mathf.PI / 2;
+			vertical.transform.GetChild (1).gameObject.GetComponent<ParticleSystem> ().startRotation = Mathf.PI / 2;
+			vertical.transform.GetChild (2).gameObject.GetComponent<ParticleSystem> ().startRotation = Mathf.PI / 2;
+			Object.Destroy (vertical, vertical.GetComponent<ParticleSystem> ().duration);
 		}
 	}
 	

@@ -163,7 +163,7 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
         // 5.57 is close to the center of an 8 by 8 grid with a pitch of 1.38 (3.5 × 1.38 = 4.83,
         // plus the block offset). If the cell pitch changes, this constant and the 1.38 in
         // GetBlockIndexByLocal must change with it.
-        Vector3 diff = new Vector2(5.57f, 5.57f) - center;
+        Vector3 diff = new Vector2(Constants.BoardHorizontalCenter, Constants.BoardVerticalCenter) - center;
         transform.localPosition += diff;
     }
 
@@ -421,15 +421,15 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
 
     private bool DragDropHelper(Vector2 sourcePosition, bool isVertical, Func<int, int, int, int, bool> call)
     {
-        Vector2 fromView = (Vector2)transform.InverseTransformPoint(sourcePosition);
-        float w = (float)game.Grid.Width;
-        float h = (float)game.Grid.Height;
+        Vector2 fromView = transform.InverseTransformPoint(sourcePosition);
+        float w = game.Grid.Width;
+        float h = game.Grid.Height;
         if (isVertical)
         {
             // 0.05 + 0.64 offsets the pointer from the center of the dragged piece to the block
             // that leads the pair. In the vertical case this is moved up, so j is the upper cell
             // and j - 1 the lower one.
-            Vector2 mousePosition = new Vector2(fromView.x, fromView.y + 0.05f + 0.64f);
+            Vector2 mousePosition = new Vector2(fromView.x, fromView.y + Constants.BlockGapHalf + Constants.BlockSizeHalf);
 
             float fi;
             float fj;
@@ -457,7 +457,7 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
         }
         else
         {
-            Vector2 mousePosition = new Vector2(fromView.x - 0.05f - 0.64f, fromView.y);
+            Vector2 mousePosition = new Vector2(fromView.x - Constants.BlockGapHalf - Constants.BlockSizeHalf, fromView.y);
             float fi;
             float fj;
             Tuple ij = GetBlockIndexByLocal(mousePosition, out fi, out fj);
@@ -644,9 +644,9 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
         if (result.Kind == TriggerResult.Kinds.Cross)
         {
             float[,] delays = new float[game.Grid.Width, game.Grid.Height];
-            var powers = result.Power;
-            int x = powers.X;
-            int y = powers.Y;
+            var power = result.Power;
+            int x = power.X;
+            int y = power.Y;
             ForEach.InCross<GameBlock>(array, (block, i, j) =>
             {
                 float delta = GetDeltaInGrid(x, y, i, j);
@@ -694,9 +694,9 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
         }
         else
         {
-            var powers = result.Power;
-            i = powers.X;
-            j = powers.Y;
+            var power = result.Power;
+            i = power.X;
+            j = power.Y;
         }
 
         EffectHub ehub = EffectHub.Instance;
@@ -938,52 +938,52 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
     {
         Sequence seq = DOTween.Sequence();
         EffectHub eh = EffectHub.Instance;
-        List<GameBlock> longerList = holyList;
+        List<GameBlock> chainList = holyList;
         GameObject linkPS = eh.HolyLinkParticleSystem;
-        GameObject clearPS = eh.HolyPointParticleSystem;
-        List<GameBlock> shorterList = shadowList;
-        GameObject linkPS_ = eh.ShadowLinkParticleSystem;
-        GameObject clearPS_ = eh.ShadowPointParticleSystem;
-        GameObject pointPS_ = eh.ShadowNexusParticleSystem;
+        GameObject pointPS = eh.HolyPointParticleSystem;
+        List<GameBlock> targetList = shadowList;
+        GameObject targetLinkPS = eh.ShadowLinkParticleSystem;
+        GameObject targetPointPS = eh.ShadowPointParticleSystem;
+        GameObject nexusPS = eh.ShadowNexusParticleSystem;
         if (holyList.Count > shadowList.Count)
         {
-            longerList = shadowList;
+            chainList = shadowList;
             linkPS = eh.ShadowLinkParticleSystem;
-            clearPS = eh.ShadowPointParticleSystem;
-            shorterList = holyList;
-            linkPS_ = eh.HolyLinkParticleSystem;
-            clearPS_ = eh.HolyPointParticleSystem;
-            pointPS_ = eh.HolyNexusParticleSystem;
+            pointPS = eh.ShadowPointParticleSystem;
+            targetList = holyList;
+            targetLinkPS = eh.HolyLinkParticleSystem;
+            targetPointPS = eh.HolyPointParticleSystem;
+            nexusPS = eh.HolyNexusParticleSystem;
         }
 
         float wait_for_time = 0;
         seq.AppendInterval(eh.HolyShadowFirstClearDelay);
         wait_for_time += eh.HolyShadowFirstClearDelay;
-        if (longerList.Count > 1)
+        if (chainList.Count > 1)
         {
-            longerList[0].UpdateHolyShadow(seq, eh.ClearParticleSystem);
+            chainList[0].UpdateHolyShadow(seq, eh.ClearParticleSystem);
             seq.AppendInterval(eh.HolyShadowFirstLinkDelay);
             wait_for_time += eh.HolyShadowFirstLinkDelay;
             // first to second
-            HolyShadowLink hsl = new HolyShadowLink(linkPS, clearPS, longerList[0].transform.parent,
-                longerList[0].transform.localPosition, longerList[1].transform.localPosition);
+            HolyShadowLink hsl = new HolyShadowLink(linkPS, pointPS, chainList[0].transform.parent,
+                chainList[0].transform.localPosition, chainList[1].transform.localPosition);
             hsl.Queue(seq);
         }
-        for (int i = 1; i < longerList.Count - 1; ++i)
+        for (int i = 1; i < chainList.Count - 1; ++i)
         {
             seq.AppendInterval(eh.HolyShadowClearDelay);
             wait_for_time += eh.HolyShadowClearDelay;
-            longerList[i].UpdateHolyShadow(seq, eh.ClearParticleSystem);
+            chainList[i].UpdateHolyShadow(seq, eh.ClearParticleSystem);
             seq.AppendInterval(eh.HolyShadowLinkDelay);
             wait_for_time += eh.HolyShadowLinkDelay;
-            HolyShadowLink hsl = new HolyShadowLink(linkPS, clearPS, longerList[i].transform.parent,
-                longerList[i].transform.localPosition, longerList[i + 1].transform.localPosition);
+            HolyShadowLink hsl = new HolyShadowLink(linkPS, pointPS, chainList[i].transform.parent,
+                chainList[i].transform.localPosition, chainList[i + 1].transform.localPosition);
             hsl.Queue(seq);
         }
 
         seq.AppendInterval(eh.HolyShadowClearDelay);
         wait_for_time += eh.HolyShadowClearDelay;
-        GameBlock last = longerList[longerList.Count - 1];
+        GameBlock last = chainList[chainList.Count - 1];
         last.UpdateHolyShadow(seq, eh.ClearParticleSystem);
 
         // nexus point
@@ -991,17 +991,17 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
         wait_for_time += eh.HolyShadowNexusDelay;
 
         wait_for_time += eh.NexusTriggerTime;
-        ParticleEffect nexus = new ParticleEffect(pointPS_, last.transform.parent, last.transform.localPosition);
+        ParticleEffect nexus = new ParticleEffect(nexusPS, last.transform.parent, last.transform.localPosition);
         nexus.Queue(seq);
         seq.AppendCallback(EffectHub.Instance.PlayNexusSound);
 
         seq.AppendInterval(EffectHub.Instance.NexusToLinkTime);
         List<Vector3> nexusTargets = new List<Vector3>();
-        foreach (var s in shorterList)
+        foreach (var s in targetList)
         {
             nexusTargets.Add(s.transform.localPosition);
         }
-        SuperNexusEffect sne = new SuperNexusEffect(clearPS_, linkPS_, clearPS_, last.transform.parent,
+        SuperNexusEffect sne = new SuperNexusEffect(targetPointPS, targetLinkPS, targetPointPS, last.transform.parent,
             last.transform.localPosition, nexusTargets);
         sne.Queue(seq);
         seq.AppendCallback(eh.PlayNexusLinkSound);
@@ -1009,7 +1009,7 @@ public partial class GameView : MonoBehaviour, IPointerDownHandler
         seq.AppendInterval(EffectHub.Instance.LinkToClearTime);
         GoalEffect.ResetDelay();
 
-        foreach (var s in shorterList)
+        foreach (var s in targetList)
         {
             s.UpdateHolyShadow(seq, eh.ClearParticleSystem);
         }
