@@ -35,17 +35,17 @@ public class BorderBlock : MonoBehaviour
 	{
 		Transform edgeTransform = transform.GetChild(0);
 		if (edge > 0) {
-			var article = BorderSprites.GetEdge (edge);
-			edgeTransform.eulerAngles = new Vector3 (0, 0, article.Angle);
-			edgeTransform.GetComponent<SpriteRenderer>().sprite = article.Picture;
+			var graphic = BorderSprites.GetEdge (edge);
+			edgeTransform.eulerAngles = new Vector3 (0, 0, graphic.Angle);
+			edgeTransform.GetComponent<SpriteRenderer>().sprite = graphic.Picture;
 		} else {
 			edgeTransform.gameObject.SetActive (false);
 		}
 		Transform cornerTransform = transform.GetChild(1);
 		if (corner > 0) {
-			var article = BorderSprites.GetCorner (corner);
-			cornerTransform.eulerAngles = new Vector3 (0, 0, article.Angle);
-			cornerTransform.GetComponent<SpriteRenderer>().sprite = article.Picture;
+			var graphic = BorderSprites.GetCorner (corner);
+			cornerTransform.eulerAngles = new Vector3 (0, 0, graphic.Angle);
+			cornerTransform.GetComponent<SpriteRenderer>().sprite = graphic.Picture;
 		} else {
 			cornerTransform.gameObject.SetActive (false);
 		}

@@ -107,11 +107,10 @@ public class Cell : IEquatable<Cell>, IEqualityComparer<Cell> {
     /// </summary>
     public bool IsRingConnectable(Cell[] neighbors) {
         if (Color == Colors.Ring) {
-            Cell[] array = neighbors;
             var colorSet = new HashSet<Colors>();
             for (int i = 0; i < neighbors.Length; i++) {
-                if (array[i] != null && array[i].IsColor()) {
-                    colorSet.Add(array[i].Color);
+                if (neighbors[i] != null && neighbors[i].IsColor()) {
+                    colorSet.Add(neighbors[i].Color);
                 }
             }
             if (colorSet.Count == (int)Colors.NormalCount) {

@@ -70,12 +70,12 @@ public class ForEach {
     /// </summary>
     public static void InCross<T>(T[,] grid, Action<T, int, int> call, int x, int y, int xSpan = 1, int ySpan = 1) {
         T t;
-        int xSum = grid.GetLength(0), ySum = grid.GetLength(1);
+        int xCount = grid.GetLength(0), yCount = grid.GetLength(1);
         if (xSpan == 0) {
-            xSpan = xSum - 1;
+            xSpan = xCount - 1;
         }
         if (ySpan == 0) {
-            ySpan = ySum - 1;
+            ySpan = yCount - 1;
         }
 
         int pos;
@@ -90,7 +90,7 @@ public class ForEach {
         }
         for (int i = 1; i < ySpan; ++i) {
             pos = y + i;
-            if (pos >= ySum) {
+            if (pos >= yCount) {
                 break;
             }
             t = grid[x, pos];
@@ -108,7 +108,7 @@ public class ForEach {
         }
         for (int i = 1; i < xSpan; ++i) {
             pos = x + i;
-            if (pos >= xSum) {
+            if (pos >= xCount) {
                 break;
             }
             t = grid[pos, y];

@@ -34,7 +34,7 @@ public class Game
 	/// </summary>
 	public Game(Func<int, int, Cell> toCell, Action<Grid> fulfillRandoms, int maxStep, int[] starGoals)
     {
-        Grid = new Grid(8, 8);
+        Grid = new Grid(Core.GameWidth, Core.GameHeight);
 		Score = new Score(starGoals);
 
         Step = 0;

@@ -665,8 +665,8 @@ public class Grid
         // Runs touching side by side, e.g. in L or T shapes, become one group here.
         ForCell((cell, x, y) =>
         {
-            Cell bg = Cells[x + 1, y];
-            if (cell.IsNoneNexusConnectable(bg))
+            Cell bx = Cells[x + 1, y];
+            if (cell.IsNoneNexusConnectable(bx))
             {
                 UnionGroup(x, y, x + 1, y);
             }

@@ -27,7 +27,7 @@ public class NexusPower : Power
 
                 if (neighbor.IsColorBeforeClear() && grid.IsInSameGroup(x, y, i, j))
                 {
-                    Cell.Colors opposit = neighbor.Color;
+                    Cell.Colors neighborColor = neighbor.Color;
 
                     // The neighbour's offset is mirrored behind the nexus and doubled past the
                     // neighbour, so a colour counts only when it lines up on both sides or twice
@@ -39,9 +39,9 @@ public class NexusPower : Power
                     int yBefore = y - dy;
                     // Both coordinates are checked against grid.Width, so the grid is assumed
                     // square here.
-                    if (xBefore >= 0 && xBefore < grid.Width && yBefore >= 0 && yBefore < grid.Width && grid.IsInSameGroup(x, y, xBefore, yBefore) && grid.Cells[xBefore, yBefore].Color == opposit)
+                    if (xBefore >= 0 && xBefore < grid.Width && yBefore >= 0 && yBefore < grid.Width && grid.IsInSameGroup(x, y, xBefore, yBefore) && grid.Cells[xBefore, yBefore].Color == neighborColor)
                     {
-                        Colors.Add(opposit);
+                        Colors.Add(neighborColor);
                         return;
                     }
 
@@ -51,9 +51,9 @@ public class NexusPower : Power
                     {
                         var c = grid.Cells[xAfter, yAfter];
                         // A second nexus two cells away also confirms the neighbour's colour.
-                        if (grid.IsInSameGroup(x, y, xAfter, yAfter) && (c.Color == opposit || c.Color == Cell.Colors.Nexus))
+                        if (grid.IsInSameGroup(x, y, xAfter, yAfter) && (c.Color == neighborColor || c.Color == Cell.Colors.Nexus))
                         {
-                            Colors.Add(opposit);
+                            Colors.Add(neighborColor);
                             return;
                         }
                     }
