@@ -47,22 +47,22 @@ public class CutsceneAgent : MonoBehaviour, IPointerClickHandler
 
     void CutsceneStarted(object sender, CutsceneEventArgs e)
     {
-        string name = "Cutscene Start";
+        string eventName = "Cutscene Start";
 
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("Cutscene", gameObject.scene.name);
 
-        Tracker.LogEvent(name, parameters);
+        Tracker.LogEvent(eventName, parameters);
     }
 
     void CutsceneFinished(object sender, CutsceneEventArgs e)
     {
-        string name = "Cutscene Complete";
+        string eventName = "Cutscene Complete";
 
         Dictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("Cutscene", gameObject.scene.name);
 
-        Tracker.LogEvent(name, parameters);
+        Tracker.LogEvent(eventName, parameters);
     }
 
 }

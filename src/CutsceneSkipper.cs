@@ -48,13 +48,13 @@ public class CutsceneSkipper : MonoBehaviour
                 this.Path = "Scenes/main";
             }
 
-            string name = "Cutscene Skip";
+            string eventName = "Cutscene Skip";
 
             Dictionary<string, string> parameters = new Dictionary<string, string>();
             parameters.Add("Cutscene", gameObject.scene.name);
             parameters.Add("Gallery", Gallery.IsInStory ? "1" : "0");
 
-            Tracker.LogEvent(name, parameters);
+            Tracker.LogEvent(eventName, parameters);
 
             Base.Instance.LoadingCtrl.LoadScene(this.Path);
             Base.Instance.SoundControl.FadeOutVoice();

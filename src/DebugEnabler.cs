@@ -21,19 +21,19 @@ public class DebugEnabler : MonoBehaviour
             {
                 // On mobile it opens only when exactly three of the touches are held still in the
                 // same frame.
-                int testCount = 0;
+                int stationaryTouchCount = 0;
                 if (Input.touchCount > 2)
                 {
                     for (int i = 0; i < Input.touchCount; i++)
                     {
                         if (Input.GetTouch(i).phase == TouchPhase.Stationary)
                         {
-                            testCount++;
+                            stationaryTouchCount++;
                         }
                     }
                 }
 
-                if (testCount == 3)
+                if (stationaryTouchCount == 3)
                 {
                     this.DebugPanel.SetActive(true);
                 }

@@ -39,8 +39,7 @@ public class DebugMethods : MonoBehaviour {
 	}
 
 	public void CurrentStation(){
-		var t = UnlockTarget.text;
-		StationManager.CurrentStation = t;
+		StationManager.CurrentStation = UnlockTarget.text;
 	}
 
 	/// <summary>

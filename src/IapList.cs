@@ -23,17 +23,17 @@ public class Iaps
 	static bool isLoaded = false;
 	public static bool IsLoaded { get { return isLoaded; } }
 	
-	public static void Read(SerializableIapList serialiableList)
+	public static void Read(SerializableIapList serializableList)
 	{
 		if(isLoaded)
 			return;
 		
-		Version = serialiableList.Version;
+		Version = serializableList.Version;
         // Lists are copied, so later changes to the serialized asset do not reach these
         // collections.
-        iapBaseItemList = new List<IapBaseItem>(serialiableList.IapBaseItems);
+        iapBaseItemList = new List<IapBaseItem>(serializableList.IapBaseItems);
 		IapBaseItems = new Dictionary<string, IapBaseItem>();
-		iapItemList = new List<IapItem>(serialiableList.IapItems);
+		iapItemList = new List<IapItem>(serializableList.IapItems);
 		IapItems = new Dictionary<string, IapItem>();
         EventIapItems = new List<string>();
 

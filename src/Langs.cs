@@ -17,32 +17,32 @@ public class Langs
     static bool isLoaded = false;
 	public static bool IsLoaded { get { return isLoaded; } }
 	
-	public static void Read(SerializableLangList serialiableList)
+	public static void Read(SerializableLangList serializableList)
 	{
 		if(isLoaded)
 			return;
 		
-		LangList = new List<string>(serialiableList.Langs);
+		LangList = new List<string>(serializableList.Langs);
         Dict = new Dictionary<string, Dictionary<string, string>>();
 		Fonts = new Dictionary<string, Font>();
 
 		for (int i = 0; i < LangList.Count; i++)
 		{
             Dictionary<string, string> langDict = new Dictionary<string, string>();
-			for (int j = 0; j < serialiableList.Keys.Count; j++) 
+			for (int j = 0; j < serializableList.Keys.Count; j++) 
 			{
                 // ValueList is row-per-key and column-per-language, so Values[i] must exist for
                 // every language index.
-                langDict[serialiableList.Keys[j]] = serialiableList.ValueList[j].Values[i];
+                langDict[serializableList.Keys[j]] = serializableList.ValueList[j].Values[i];
 			}
             Dict[LangList[i]] = langDict;
-			Fonts[LangList[i]] = serialiableList.Fonts[i];
+			Fonts[LangList[i]] = serializableList.Fonts[i];
 		}
 
 		if(Dict.ContainsKey("Arabic"))
 		{
 			Dictionary<string, string> arDict = Dict["Arabic"];
-			foreach(string key in serialiableList.Keys)
+			foreach(string key in serializableList.Keys)
 			{
 				string val = arDict[key];
 			    // Arabic strings are reshaped once at load. The second argument is true for

@@ -11,29 +11,29 @@ public class LevelsData {
       return;
     }
 
-    SerializableStageList serializableStageListJson = null;
-    SerializableBoardList serializableBoardListJson = null;
-    SerializableMapList serializableMapListJson = null;
-    SerializableLangList serializableLangListJson = null;
-    SerializableIapList serializableIapListJson = null;
-    SerializableNotificationList serializableNotificationListJson = null;
+    SerializableStageList stageList = null;
+    SerializableBoardList boardList = null;
+    SerializableMapList mapList = null;
+    SerializableLangList langList = null;
+    SerializableIapList iapList = null;
+    SerializableNotificationList notificationList = null;
 
-    serializableStageListJson = Base.Instance.Settings.StageList;
-    serializableBoardListJson = Base.Instance.Settings.BoardList;
-    serializableMapListJson = Base.Instance.Settings.MapList;
-    serializableLangListJson = Base.Instance.Settings.LangList;
-    serializableIapListJson = Base.Instance.Settings.IAPList;
-    serializableNotificationListJson = Base.Instance.Settings.NotificationList;
+    stageList = Base.Instance.Settings.StageList;
+    boardList = Base.Instance.Settings.BoardList;
+    mapList = Base.Instance.Settings.MapList;
+    langList = Base.Instance.Settings.LangList;
+    iapList = Base.Instance.Settings.IAPList;
+    notificationList = Base.Instance.Settings.NotificationList;
 
     // All six lists must be present; if any is null nothing is read and IsLoaded stays false, so a
     // later call tries again.
-    if (serializableStageListJson != null && serializableBoardListJson != null && serializableMapListJson != null && serializableLangListJson != null && serializableIapListJson != null && serializableNotificationListJson != null) {
-      Stages.Read(serializableStageListJson, Base.Instance.Settings.MaxStage);
-      Boards.Read(serializableBoardListJson);
-      Maps.Read(serializableMapListJson, Base.Instance.Settings.MaxMapTile, Base.Instance.Settings.MaxStation);
-      Langs.Read (serializableLangListJson);
-      Iaps.Read (serializableIapListJson);
-      Notification.Read (serializableNotificationListJson);
+    if (stageList != null && boardList != null && mapList != null && langList != null && iapList != null && notificationList != null) {
+      Stages.Read(stageList, Base.Instance.Settings.MaxStage);
+      Boards.Read(boardList);
+      Maps.Read(mapList, Base.Instance.Settings.MaxMapTile, Base.Instance.Settings.MaxStation);
+      Langs.Read (langList);
+      Iaps.Read (iapList);
+      Notification.Read (notificationList);
       IsLoaded = true;
     }
   }

@@ -54,8 +54,8 @@ public class Main : MonoBehaviour
         }
 
 
-        bool hasHero = StaticMethods.IsMainUnlocked();
-        if (hasHero)
+        bool isMainUnlocked = StaticMethods.IsMainUnlocked();
+        if (isMainUnlocked)
         {
             quitTutorButton.SetActive(true);
             EventGotoButton.interactable = true;          
@@ -77,7 +77,7 @@ public class Main : MonoBehaviour
         double rewardtime = StaticMethods.HasDailyReward();
         // The reward time is saved before the dialog opens, so quitting early still uses up
         // today's reward.
-        if (rewardtime>0 && hasHero)
+        if (rewardtime>0 && isMainUnlocked)
         {
             StaticMethods.SaveDailyRewardTime(rewardtime);
             DailyReward.SetActive(true);
@@ -129,11 +129,11 @@ public class Main : MonoBehaviour
             // The bonus time is saved first, then a new card picker is created with the bonus
             // title.
             StaticMethods.SaveDailyBonusTime(StaticMethods.HasDailyBonus());
-            GameObject obj = GameObject.Instantiate(RewardPrefab);
-            obj.transform.SetParent(MainCanvas, false);
-            DailyReward reward = obj.GetComponent<DailyReward>();
+            GameObject rewardObject = GameObject.Instantiate(RewardPrefab);
+            rewardObject.transform.SetParent(MainCanvas, false);
+            DailyReward reward = rewardObject.GetComponent<DailyReward>();
             reward.Title.SetKey("bonus_title");
-            obj.SetActive(true);
+            rewardObject.SetActive(true);
         }
     }
 }

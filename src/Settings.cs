@@ -103,11 +103,11 @@ public class Settings : ScriptableObject {
 		string nextMap = String.Empty;
 
 		if ( MapSequenceList.Count > 0 ) {
-			int nextIndex = MapSequenceList.IndexOf( currentMap );
-			if (nextIndex < 0) {
+			int currentIndex = MapSequenceList.IndexOf( currentMap );
+			if (currentIndex < 0) {
 				nextMap = MapSequenceList[ 0 ];
-			} else if ( nextIndex + 1 < MapSequenceList.Count ) {
-				nextMap = MapSequenceList[ nextIndex + 1 ];
+			} else if ( currentIndex + 1 < MapSequenceList.Count ) {
+				nextMap = MapSequenceList[ currentIndex + 1 ];
 			}
 		}
 		return nextMap;

@@ -57,11 +57,9 @@ public static class StaticMethods {
 
 	public static AssetBundle OpenAssetBundle(string filePath) {
 		byte[] bytes = null;
-		AssetBundle assetBundle = null;
 		try {
 			bytes = File.ReadAllBytes(Path.Combine(Application.temporaryCachePath, filePath));
-			assetBundle = AssetBundle.LoadFromMemory(bytes);
-			return assetBundle;
+			return AssetBundle.LoadFromMemory(bytes);
 		}
 		catch {
 			Debug.Log("Saved assetbundle not found");
@@ -76,8 +74,8 @@ public static class StaticMethods {
 
 	public static byte[] Compress(string input ) {
 		using (var to = new MemoryStream()) {
-			using (var define = new DeflateStream(to, CompressionMode.Compress)) {
-				using (var writer = new StreamWriter(define, Encoding.UTF8)) {
+			using (var deflate = new DeflateStream(to, CompressionMode.Compress)) {
+				using (var writer = new StreamWriter(deflate, Encoding.UTF8)) {
 					writer.Write(input);
 				}
 			}
@@ -86,9 +84,9 @@ public static class StaticMethods {
 	}
 
 	public static string Decompress(byte[] input) {
-		using (var to = new MemoryStream(input)) {
-			using (var define = new DeflateStream(to, CompressionMode.Decompress)) {
-				using (var reader = new StreamReader(define, Encoding.UTF8)) {
+		using (var source = new MemoryStream(input)) {
+			using (var deflate = new DeflateStream(source, CompressionMode.Decompress)) {
+				using (var reader = new StreamReader(deflate, Encoding.UTF8)) {
 					return reader.ReadToEnd ();
 				}
 			}

@@ -83,12 +83,11 @@ public class Station : MonoBehaviour
 
     private void UpdateStation(bool hasAni)
     {
-        Text text = openedStationNumberText;
         int number = StationNumber + 1;
-        string any = number.ToString();
+        string numberText = number.ToString();
 
-        clearedStationNumberText.text = any;
-        text.text = any;
+        clearedStationNumberText.text = numberText;
+        openedStationNumberText.text = numberText;
 
         StageScore stage = Base.Instance.PlayerData.Stage.Get(StationName);
         // A stage with no saved score counts as locked.
@@ -96,8 +95,7 @@ public class Station : MonoBehaviour
         switch (state)
         {
             case StageState.Lock:
-                Dictionary<string, string> stageDic = Stages.Dict[StationName];
-                Chest.SetActive(!string.IsNullOrEmpty(stageDic["reward"]));
+                Chest.SetActive(!string.IsNullOrEmpty(Stages.Dict[StationName]["reward"]));
 
                 unlockAni.enabled = false;
                 lockedObj.SetActive(true);
@@ -106,8 +104,7 @@ public class Station : MonoBehaviour
                 clearedObj.SetActive(false);
                 break;
             case StageState.Open:
-                Dictionary<string, string> stageDic1 = Stages.Dict[StationName];
-                Chest.SetActive(!string.IsNullOrEmpty(stageDic1["reward"]));
+                Chest.SetActive(!string.IsNullOrEmpty(Stages.Dict[StationName]["reward"]));
 
                 if (hasAni)
                 {
@@ -140,8 +137,7 @@ public class Station : MonoBehaviour
         }
 
         // Index 3 stands for no medal, one past gold, silver and bronze.
-        int status = 3;
-        int medalIndex = status;
+        int medalIndex = (int)StationMedal.NoMedal;
         if (Base.Instance.PlayerData.GetBool("Connected"))
         {
             List<ScoreData> list = Base.Instance.FriendsData.GetScoreData(StationName);

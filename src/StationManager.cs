@@ -168,7 +168,7 @@ public class StationManager : StateBehaviour
 
     private void UpdatePlanetScenes()
     {
-        bool[] isLoads = new bool[planetSceneStatus.Length];
+        bool[] shouldLoad = new bool[planetSceneStatus.Length];
         foreach (Station s in stations)
         {
             // Each planet scene covers 25 stations. Station 40, for example, falls in scene 1.
@@ -176,17 +176,17 @@ public class StationManager : StateBehaviour
             if (s.StationNumber > 0)
             {
                 int index = s.StationNumber / 25;
-                isLoads[index] = true;
+                shouldLoad[index] = true;
             }
         }
 
-        for (int i = 0; i < isLoads.Length; i++)
+        for (int i = 0; i < shouldLoad.Length; i++)
         {
-            if (isLoads[i] && planetSceneStatus[i] == PlanetSceneStatus.Unloaded)
+            if (shouldLoad[i] && planetSceneStatus[i] == PlanetSceneStatus.Unloaded)
             {
                 StartCoroutine(LoadPlanetScene(i));
             }
-            else if (!isLoads[i] && planetSceneStatus[i] == PlanetSceneStatus.Loaded)
+            else if (!shouldLoad[i] && planetSceneStatus[i] == PlanetSceneStatus.Loaded)
             {
                 UnloadPlanetScene(i);
             }
@@ -442,8 +442,8 @@ public class StationManager : StateBehaviour
             FriendsData friendsData = Base.Instance.FriendsData;
             List<string> fidList = new List<string>(Base.Instance.PlayerData.GetFriendList().Keys);
 
-            var stations = MapManager.GetMap().StationNames;
-            string lastStationInMap = stations[stations.Count - 1];
+            var stationNames = MapManager.GetMap().StationNames;
+            string lastStationInMap = stationNames[stationNames.Count - 1];
 
             foreach (string fid in fidList)
             {
