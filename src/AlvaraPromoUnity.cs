@@ -13,11 +13,11 @@ public class AlvaraPromoUnity
 
 	// Initialization
 	[DllImport("__Internal")]
-	private static extern void _initWithAppkey(string appkey,string appsecret,string chanelID, bool flag);
+	private static extern void _initWithAppkey(string appkey,string appsecret,string channelID, bool flag);
 	
-	public static void initWithAppkey(string appkey,string appsecret,string chanelID, bool flag)
+	public static void initWithAppkey(string appkey,string appsecret,string channelID, bool flag)
 	{
-		_initWithAppkey(appkey,appsecret,chanelID,flag);
+		_initWithAppkey(appkey,appsecret,channelID,flag);
 	}
 	
 	[DllImport("__Internal")]

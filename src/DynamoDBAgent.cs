@@ -361,10 +361,10 @@ public class DynamoDBAgent : MonoBehaviour, IRemoteDatabase
 				ConsistentRead = false
 			};
 			inRequest = true;
-			client.QueryAsync (request, delegate(AmazonServiceResult<QueryRequest, QueryResponse> result1) {
+			client.QueryAsync (request, delegate(AmazonServiceResult<QueryRequest, QueryResponse> queryResult) {
 				inRequest = false;
-				if (result1.Exception == null) {
-					var items = result1.Response.Items;
+				if (queryResult.Exception == null) {
+					var items = queryResult.Response.Items;
 					foreach (Dictionary<string, AttributeValue> item in items) {
 						result.Add (AttributeListToObject<T> (item));
 					}

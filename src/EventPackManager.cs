@@ -64,14 +64,13 @@ public class EventPackManager : MonoBehaviour
 
 	/// <summary>
 	/// True when gift packs are enabled and the store id is absent from the bought list.
-	/// IsOnceOnlyPackBought returns true when the pack was not bought.
 	/// </summary>
 	private bool IsOnceOnlyPackAvailable(string storeid)
 	{
-		return Base.Instance.Settings.EnableGiftPack && IsOnceOnlyPackBought(storeid);
+		return Base.Instance.Settings.EnableGiftPack && IsOnceOnlyPackNotBought(storeid);
 	}
 
-	private bool IsOnceOnlyPackBought(string storeid)
+	private bool IsOnceOnlyPackNotBought(string storeid)
 	{
 		// Contains is a substring test on one joined string, so an id that is a substring of
 		// another id also matches.

@@ -31,7 +31,7 @@ public class ScoreData
 /// </summary>
 public class FriendsData : MonoBehaviour
 {
-  string dataDir;
+  string progressFilePath;
 
   Dictionary<string, string> friendStageProgress = new Dictionary<string, string>();
   Dictionary<string, StageData> friendStage = new Dictionary<string, StageData>();
@@ -40,8 +40,8 @@ public class FriendsData : MonoBehaviour
 
   void Start()
   {
-    // dataDir is a file, not a folder: Save and Load keep the progress map in it as JSON.
-    dataDir = Path.Combine(Application.persistentDataPath, "stageProgress");
+    // Save and Load keep the progress map in this file as JSON.
+    progressFilePath = Path.Combine(Application.persistentDataPath, "stageProgress");
     Load();
   }
 
@@ -72,13 +72,13 @@ public class FriendsData : MonoBehaviour
       return profileTextures[id];
     }
 
-    Texture2D texure = Base.Instance.RemoteDB.GetProfileTexture(id);
+    Texture2D texture = Base.Instance.RemoteDB.GetProfileTexture(id);
     // Only found textures are cached, so a missing picture is looked up again on later calls.
-    if (texure != null)
+    if (texture != null)
     {
-      profileTextures[id] = texure;
+      profileTextures[id] = texture;
     }
-    return texure;
+    return texture;
   }
 
   /// <summary>
@@ -216,14 +216,14 @@ public class FriendsData : MonoBehaviour
 
   void Save()
   {
-    File.WriteAllText(dataDir, Json.Serialize(friendStageProgress));
+    File.WriteAllText(progressFilePath, Json.Serialize(friendStageProgress));
   }
 
   void Load()
   {
-    if (File.Exists(dataDir))
+    if (File.Exists(progressFilePath))
     {
-      var dict = Json.Deserialize(File.ReadAllText(dataDir)) as Dictionary<string, object>;
+      var dict = Json.Deserialize(File.ReadAllText(progressFilePath)) as Dictionary<string, object>;
       foreach (var kvp in dict)
       {
         friendStageProgress[kvp.Key] = kvp.Value.ToString();

@@ -91,8 +91,8 @@ public class QuarkNotify {
         }
 
         // Counted from now rather than midnight, e.g. Day 0, Time 3600 fires in one hour.
-        DateTime target2 = DateTime.Now.AddDays (target.Day).AddSeconds (target.Time);
-        var timeSpan = target2 - DateTime.Now;
+        DateTime fireTime = DateTime.Now.AddDays (target.Day).AddSeconds (target.Time);
+        var timeSpan = fireTime - DateTime.Now;
         var language = LangManager.GetLanguage ();
         var nid = SetNotification ((int)timeSpan.TotalSeconds, Langs.GetLangKeyValue (language, target.Title), Langs.GetLangKeyValue (language, target.Desc));
         // The id is kept so CancelDynamic can remove only this reminder.

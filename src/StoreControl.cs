@@ -432,10 +432,10 @@ public class StoreControl : MonoBehaviour {
     /// </summary>
     public void SyncOnceOnly(string syncString) {
       var playerData = Base.Instance.PlayerData;
-      var list1 = new HashSet<string>(playerData.GetString(StoreControl.OnceOnlyPackBuyListKey, string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
-      var list2 = new HashSet<string>(syncString.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
-      list1.UnionWith (list2);
-      playerData.SetString(StoreControl.OnceOnlyPackBuyListKey, Common.StringJoin(";", new List<string>(list1)));
+      var storedIds = new HashSet<string>(playerData.GetString(StoreControl.OnceOnlyPackBuyListKey, string.Empty).Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
+      var syncIds = new HashSet<string>(syncString.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
+      storedIds.UnionWith (syncIds);
+      playerData.SetString(StoreControl.OnceOnlyPackBuyListKey, Common.StringJoin(";", new List<string>(storedIds)));
       playerData.Save();
     }
 }

@@ -31,9 +31,8 @@ namespace Quark
 
         protected override void Initial(TextAsset textAsset)
         {
-            // The cast makes this use Unity's null check, which also treats a destroyed asset as
-            // null.
-            if((UnityEngine.Object)textAsset != null)
+            // Unity's null check also treats a destroyed asset as null.
+            if(textAsset != null)
             {
                 base.Initial(textAsset);
             }

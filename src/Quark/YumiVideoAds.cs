@@ -49,8 +49,7 @@ namespace Quark
         public override bool HasVideo()
         {
             using (AndroidJavaClass p = new AndroidJavaClass("com.brirenix.ralterel.unity.YumiPlugin")) {
-                bool isReceive = p.CallStatic<bool>("HasMedia");
-                return isReceive;
+                return p.CallStatic<bool>("HasMedia");
             }
         }
         public override void ShowVideo()
