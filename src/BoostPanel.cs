@@ -55,8 +55,7 @@ public class BoostPanel : MonoBehaviour
 	string GetBoostRate() {
 		var stageName = gameView.GetStageName();
 		var stageInfo = Stages.Dict[stageName];
-		var boostRate = stageInfo["boost_rate"].Trim();
-		return boostRate;
+		return stageInfo["boost_rate"].Trim();
 	}
 
 	public void PlayWithoutBoost() {

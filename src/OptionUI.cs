@@ -47,7 +47,7 @@ public class OptionUI : MonoBehaviour {
 	public void SetFuncButton(string textKey, UnityAction onClickAction, int siblingIndex=-1) {
 		// The model is cloned, never shown itself; clones become its siblings under the same
 		// parent.
-		GameObject newButton = Instantiate(funcButtonModel.gameObject) as GameObject;
+		GameObject newButton = Instantiate(funcButtonModel.gameObject);
 		newButton.GetComponent<Button>().onClick.AddListener(onClickAction);
 		newButton.GetComponentInChildren<LangTextCtrl>().SetKey(textKey);
 		newButton.transform.SetParent(funcButtonModel.transform.parent);

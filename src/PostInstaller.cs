@@ -83,9 +83,9 @@ public class PostInstaller : MonoBehaviour {
 
         foreach (var assetBundle in assetBundles) {
             string message;
-            LoadedAssetBundle assetBundle2 = AssetBundleManager.GetLoadedAssetBundle (assetBundle, out message);
+            LoadedAssetBundle loadedBundle = AssetBundleManager.GetLoadedAssetBundle (assetBundle, out message);
             // Waits until every bundle is loaded; a non-empty error message shows the dialog.
-            if (assetBundle2 == null) {
+            if (loadedBundle == null) {
                 if(!string.IsNullOrEmpty(message)){
                     errorDialog.SetActive (true);
                 }

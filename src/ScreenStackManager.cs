@@ -101,14 +101,14 @@ public class ScreenStackManager : MonoBehaviour {
 			// Focus shift is reported only when the removed screen was the top one.
 			bool wasOnTop = index == screenStack.Count - 1;
 
-			ScreenBehaviour popedScreen = screenStack[index];
+			ScreenBehaviour poppedScreen = screenStack[index];
 			// Lose focus runs before removal, and only when the screen opts in; OnFinish follows
 			// regardless.
-			if(popedScreen.ExecuteLoseFocusInFinish) {
-				popedScreen.OnLoseFocus();
+			if(poppedScreen.ExecuteLoseFocusInFinish) {
+				poppedScreen.OnLoseFocus();
 			}
 			screenStack.RemoveAt(index);
-			popedScreen.OnFinish();
+			poppedScreen.OnFinish();
 
 			ScreenBehaviour currentTopScreen = GetTopScreen();
 			if(currentTopScreen != null) {
