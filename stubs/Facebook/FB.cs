@@ -30,10 +30,10 @@ namespace Facebook.Unity
         {
             get
             {
-                string[] user = FB.Users("FB_USER");
-                if (!FB.IsInitialized || user.Length == 0)
+                string[] users = FB.Users("FB_USER");
+                if (!FB.IsInitialized || users.Length == 0)
                     return null;
-                string id = FB.Split(user[0])[0];
+                string id = FB.Split(users[0])[0];
                 return new AccessToken { UserId = id, TokenString = "fb-token-" + id };
             }
         }

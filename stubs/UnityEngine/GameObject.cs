@@ -69,8 +69,7 @@ namespace UnityEngine
         {
             get
             {
-                Transform root = ownTransform.root;
-                return root.gameObject.ownScene;
+                return ownTransform.root.gameObject.ownScene;
             }
         }
 

@@ -179,8 +179,7 @@ namespace UnityEngine
                 return;
             try
             {
-                object result = m.Invoke(target, args.Length == 0 ? null : args);
-                IEnumerator routine = result as IEnumerator;
+                IEnumerator routine = m.Invoke(target, args.Length == 0 ? null : args) as IEnumerator;
                 if (routine != null && target is MonoBehaviour)
                     StartCoroutine((MonoBehaviour)target, routine, name);
             }
